@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// No behaviour is defined here.
+/// </summary>
+public class HighScoresCanvasScript : MonoBehaviour {
+}
