@@ -28,7 +28,7 @@ public class CaveSpawning : MonoBehaviour
 	private void Start()
 	{
 		currentChunk = startTunnel;
-		if (missionManager.missionType == MissionManager.MissionTypes.GOAL) // Get chunk count for goal missions
+		if (missionManager.missionType == MissionType.Goal) // Get chunk count for goal missions
 		{
 			if (missionManager.difficulty == 0) // Easy
 				chunkCount = chunkCountEasy;
@@ -83,7 +83,7 @@ public class CaveSpawning : MonoBehaviour
 			spawnFuel = true;
 		}
 
-		if (missionManager.missionType == MissionManager.MissionTypes.GOAL) // Goal mission logic
+		if (missionManager.missionType == MissionType.Goal) // Goal mission logic
 		{
 			currentChunkCount++;
 			// Uses > and counts the first spawn, so with chunkCount 3 the gate shows on the fourth

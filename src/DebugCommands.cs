@@ -15,7 +15,7 @@ public class DebugCommands : MonoBehaviour
 
         if (Input.GetKeyDown("f1"))
         {
-            player.ActivateShields();
+            player.ActivateShields(null);
             dirtyCheater = true;
         }
 
@@ -61,7 +61,7 @@ public class DebugCommands : MonoBehaviour
 
         if (Input.GetKeyDown("f8"))
         {
-            player.CreateNotification("TEST");
+            player.CreateNotification("TEST", true);
 
         }
 

@@ -285,7 +285,7 @@ public class ExpCanvasScript : MonoBehaviour
 				!SteamStatsAndAchievements.CheckAchievement("TENTH_RANK_1_4") ||
 				!SteamStatsAndAchievements.CheckAchievement("NINETEENTH_RANK_1_14"))
 			{
-        		SteamStatsAndAchievements.SetStat(STATS.TOTAL_LEVELS, player.playerStats.level);
+        		SteamStatsAndAchievements.SetStat((int)StatsID.TOTAL_LEVELS, player.playerStats.level);
         		if (gotLevel)
         		{
 				    if (player.playerStats.level < 10)

@@ -70,7 +70,6 @@ public class MineSquadScript : MonoBehaviour {
         radiusSize = GetComponent<SphereCollider>().radius;
 
         Vector3 spawnPosition;
-        bool tempBool = false;
         // Each mine gets up to about 100 random points inside the radius; a point is rejected
         // while a sphere half the mine prefab's X scale across overlaps anything on mask, ignoring
         // triggers.
@@ -78,6 +77,7 @@ public class MineSquadScript : MonoBehaviour {
         {
             var temp = 0;
             var temp2 = radiusSize;
+            bool tempBool = false;
             do
             {
                 spawnPosition = transform.position + (Random.insideUnitSphere * temp2);
@@ -277,11 +277,11 @@ public class MineSquadScript : MonoBehaviour {
     protected void PlaceMines()
     {
         Vector3 spawnPosition;
-        bool tempBool = false;
         for (int i = 0; i < mines.Count; i++)
         {
             var temp = 0;
             var temp2 = radiusSize;
+            bool tempBool = false;
             do
             {
                 spawnPosition = transform.position + (Random.insideUnitSphere * temp2);

@@ -85,12 +85,12 @@ public class OptionsMenuScript : MonoBehaviour {
     [Tooltip("The audio profile that contains the sounds that are played when lists are scrolled through")]
     public MenuButtonAudioProfile audioProfile;
     private AudioSource gameplayAudioSource;
-    private BasicMenuScreenScript basicMenu;
+    private MainMenuScreen basicMenu;
 
     void OnEnable () {
         ApplicationManager.CheckSteam();
 
-        basicMenu = GetComponent<BasicMenuScreenScript>();
+        basicMenu = GetComponent<MainMenuScreen>();
         eventSystem = GameObject.Find("EventSystem").GetComponent<EventSystem>();
         // Seeding the last frame time here stops the first Update after enabling from counting all
         // the time the menu was hidden as one frame.

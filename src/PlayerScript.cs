@@ -1637,7 +1637,7 @@ public class PlayerScript : ShipScript
             if (axisPressedY == true)
             {
                 reverseCurveY = true;
-                turnAmountY = turnVelocity.z / turnSpeed;
+                turnAmountY = turnVelocity.x / turnSpeed;
             }
             axisPressedY = false;
         }
@@ -2110,19 +2110,19 @@ public class PlayerScript : ShipScript
                 Vector3 checkpointView;
                 do
                 {
-                    // Sets the stop flag once 200 candidates have been tried.
-                    if (index >= 200)
-                        checkpointValid = true;
+                    // Each candidate starts the stop flag afresh; it is set once 200 candidates
+                    // have been tried.
+                    checkpointValid = index >= 200;
 
                     // Candidates lie on a sphere of the same radius around the ship. On hard
                     // (difficulty 2) that is 500 units.
                     checkpointPosition = transform.position + (UnityEngine.Random.onUnitSphere * (300 + (100 * missionManager.difficulty)));
                     index++;
 
-                    // A candidate with no checkpointMask overlap inside 15 units leaves the inner
-                    // loop straight away.
+                    // A candidate with no checkpointMask overlap inside 15 units ends the search
+                    // once it is in view.
                     if (!Physics.CheckSphere(checkpointPosition, 15f, checkpointMask, QueryTriggerInteraction.Collide))
-                        break;
+                        checkpointValid = true;
 
                     // A negative z means the candidate is behind the main camera, and the inner
                     // loop then tries again.

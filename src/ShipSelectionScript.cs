@@ -939,7 +939,7 @@ public class ShipSelectionScript : MainMenuScreen
         }
         // Counts only unlocked or buyable parts, not every entry in partsList.
         ApplicationManager.totalParts = ships.Count + engineParts.Count + wingParts.Count;
-        SteamStatsAndAchievements.SetStat(StatsAndAchievements.Stats.PARTS_AVAILABLE, ApplicationManager.totalParts);
+        SteamStatsAndAchievements.SetStat((int)StatsID.PARTS_AVAILABLE, ApplicationManager.totalParts);
     }
     /// <summary>
     /// Replaces the wing model on every wing slot of the preview with the matching piece from

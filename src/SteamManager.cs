@@ -1,4 +1,5 @@
 using UnityEngine;
+using Steamworks;
 
 
 
@@ -45,7 +46,8 @@ public class SteamManager : MonoBehaviour
 		else
 		{
 			s_instance = this;
-			m_bInitialized = false;
+			DontDestroyOnLoad(gameObject);
+			m_bInitialized = SteamAPI.Init();
 		}
 	}
 	
@@ -56,7 +58,6 @@ public class SteamManager : MonoBehaviour
 			s_instance = this;
 		}
 		
-		// m_bInitialized is never set true here, so these hooks always return early.
 		if(m_bInitialized == false)
 		{
 			return;
@@ -79,7 +80,7 @@ public class SteamManager : MonoBehaviour
 			return;
 		}
 
-
+		SteamAPI.Shutdown();
 	}
 	
 	void Update()
@@ -88,5 +89,7 @@ public class SteamManager : MonoBehaviour
 		{
 			return;
 		}
+
+		SteamAPI.RunCallbacks();
 	}
 }

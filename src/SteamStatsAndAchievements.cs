@@ -1,4 +1,5 @@
 using UnityEngine;
+using Steamworks;
 
 public struct Stat
 {
@@ -40,8 +41,8 @@ public struct Achievement
 }
 
 /// <summary>
-/// Init does nothing, so stats stays null and numStats 0; SetStat loops never run and no stat is
-/// saved.
+/// Keeps the registered stats and achievements, read from Steam at Init. Until Init, stats stays
+/// null and numStats 0, so SetStat loops never run and nothing is stored.
 /// </summary>
 public static class SteamStatsAndAchievements
 {
@@ -55,11 +56,37 @@ public static class SteamStatsAndAchievements
 
 	public static void InitalizeStatsAndAchievements(Stat[] newStats, int NumStats, Achievement[] newAchievements, int NumAchievements)
 	{
+		stats = newStats;
+		numStats = NumStats;
+		achievements = newAchievements;
+		numAchievements = NumAchievements;
+		initalized = RequestStats();
 	}
 	//Stats
 	public static bool RequestStats()
 	{
-		return false;
+		if(!SteamUserStats.RequestCurrentStats())
+		{
+			return false;
+		}
+
+		// Reads the stored values into the registered stats and achievements.
+		for(int i = 0; i < numStats; i++)
+		{
+			if(stats[i].statType == StatType.INT)
+			{
+				SteamUserStats.GetStat(stats[i].statName, out stats[i].iValue);
+			}
+			else
+			{
+				SteamUserStats.GetStat(stats[i].statName, out stats[i].fValue);
+			}
+		}
+		for(int i = 0; i < numAchievements; i++)
+		{
+			SteamUserStats.GetAchievement(achievements[i].name, out achievements[i].achieved);
+		}
+		return true;
 	}
 	public static void SetStat(int id, int value)
 	{
@@ -89,16 +116,48 @@ public static class SteamStatsAndAchievements
 	}
 	public static bool StoreStats()
 	{
-		return false;
+		if(!initalized)
+		{
+			return false;
+		}
+
+		for(int i = 0; i < numStats; i++)
+		{
+			if(stats[i].statType == StatType.INT)
+			{
+				SteamUserStats.SetStat(stats[i].statName, stats[i].iValue);
+			}
+			else
+			{
+				SteamUserStats.SetStat(stats[i].statName, stats[i].fValue);
+			}
+		}
+		return SteamUserStats.StoreStats();
 	}
 
 	//Achievements
 	public static bool CheckAchievement(string ID)
 	{
+		for(int i = 0; i < numAchievements; i++)
+		{
+			if(ID == achievements[i].name)
+			{
+				return achievements[i].achieved;
+			}
+		}
 		return false;
 	}
 	public static bool SetAchievement(string ID)
 	{
+		for(int i = 0; i < numAchievements; i++)
+		{
+			if(initalized && ID == achievements[i].name)
+			{
+				SteamUserStats.SetAchievement(ID);
+				achievements[i].achieved = true;
+				return StoreStats();
+			}
+		}
 		return false;
 	}
 }

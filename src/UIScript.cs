@@ -19,7 +19,7 @@ public class UIScript : MonoBehaviour
     /// Chooses the prefab in CreateMarker; MainObjective markers are also the only type
     /// MoveScaleMarker never resizes by distance.
     /// </summary>
-    public enum MarkerType { MainObjective, Enemy, PowerUp, Missile };
+    public enum MarkerType { MainObjective, Enemy, PowerUp, Missile, OutOfRange };
 
     /// <summary>
     /// Links a world object to its HUD icon; MoveScaleMarker treats the icon's child 0 as the

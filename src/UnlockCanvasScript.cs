@@ -90,7 +90,7 @@ public class UnlockCanvasScript : MonoBehaviour
             SoundEffectManager.PlaySound(purchaseProfile.defaultSound);
 
             // Marks the part as unlocked in the ship parts list
-            if (partModel.type == ShipPart.PartType.Hull)
+            if (partModel.type == ShipPart.PartType.Ship)
             {
                 // Every entry with the same internalName is marked, not only the first; findable
                 // is cleared as well as unlocked being set.
