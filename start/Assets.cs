@@ -176,8 +176,8 @@ public static class Assets
         p.gameObject.AddComponent<BoxCollider>();
         Make.Obj("Body", p.transform).AddComponent<MeshRenderer>();
         Make.Obj("Shields", p.transform).AddComponent<MeshRenderer>();
-        Make.Obj("Wing Slot L", p.transform).transform.localPosition = new Vector3(-1, 0, 0);
-        Make.Obj("Wing Slot R", p.transform).transform.localPosition = new Vector3(1, 0, 0);
+        Make.Obj("Wing Slot L", p.transform).transform.localPosition = new Vector3(-3.2f, 0, 0);
+        Make.Obj("Wing Slot R", p.transform).transform.localPosition = new Vector3(3.2f, 0, 0);
         Make.Obj("Engine Slot L", p.transform).transform.localPosition = new Vector3(-0.5f, 0, -1);
         Make.Obj("Engine Slot R", p.transform).transform.localPosition = new Vector3(0.5f, 0, -1);
         Make.Obj("Smoke", Make.Obj("WingDamageLeft", p.transform).transform).AddComponent<ParticleSystem>();

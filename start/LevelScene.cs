@@ -10,7 +10,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
-using System.Text;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.Events;
@@ -604,9 +603,25 @@ public static partial class LevelScenes
         var near = Host.AllActive().Where(g => filter != null ? g.transform.parent == null && g.name.Contains(filter)
                 : (g.transform.parent == null || g.tag == "PickUp") && tags.Contains(g.tag))
             .OrderBy(g => Vector3.Distance(g.transform.position, s.position)).Take(count);
-        foreach (GameObject g in near)
+        foreach (GameObject g in near) {
             Engine.Print("  " + g.name + " [" + g.tag + "] at " + V(s.InverseTransformPoint(g.transform.position))
-                + " dist " + F(Vector3.Distance(g.transform.position, s.position)) + " world " + V(g.transform.position) + " scale " + F(g.transform.lossyScale.x));
+                + " dist " + F(Vector3.Distance(g.transform.position, s.position)) + " world " + V(g.transform.position) + " scale " + F(g.transform.lossyScale.x) + Mesh(g));
+            // With a filter, the parts too: orbiting cubes, mines and their lasers, star fields.
+            for (int i = 0; filter != null && i < g.transform.childCount && i < 12; i++) {
+                Transform c = g.transform.GetChild(i);
+                if (c.gameObject.activeInHierarchy)
+                    Engine.Print("    " + c.name + " local " + V(c.localPosition) + (c.childCount > 0 ? " children " + c.childCount : "") + Mesh(c.gameObject));
+            }
+        }
+        FogBlender fog = UnityEngine.Object.FindObjectOfType<FogBlender>();
+        if (fog != null && fog.colorList != null)
+            Engine.Print("fog preset " + fog.GNumber + " ramp start " + fog.colorList[0].color);
+    }
+
+    static string Mesh(GameObject g)
+    {
+        MeshFilter m = g.GetComponent<MeshFilter>();
+        return m != null && m.sharedMesh != null ? " mesh " + m.sharedMesh.vertices.Length + " vertices" : "";
     }
 
     static string F(float f) { return f.ToString("0.#", CultureInfo.InvariantCulture); }

@@ -282,8 +282,9 @@ public static partial class LevelScenes
     static GameObject Chunk(string name, int difficulty, int wrecks, List<PickUp> powerups, PickUp objective)
     {
         GameObject go = Make.Obj(name);
-        go.AddComponent<ColourRandomiser>().difficultyCurve = difficulty;
-        go.GetComponent<ColourRandomiser>().hueChangeAmount = 0.05f;
+        ColourRandomiser cr = go.AddComponent<ColourRandomiser>();
+        cr.difficultyCurve = difficulty;
+        cr.hueChangeAmount = 0.05f;
         System.Random r = new System.Random(name.GetHashCode() & 0xffff);
         // Each coordinate is at least 22 from the middle, so the lanes along the axes stay clear
         // however ChunkManager turns the copy.

@@ -150,6 +150,7 @@ public static class Host
                 case "select": Select(rest); break;
                 case "click": Click(rest); break;
                 case "screen": Screen(); break;
+                case "where": { string[] w = rest.Split(' ', 2, StringSplitOptions.RemoveEmptyEntries); LevelScenes.Where(w.Length > 0 ? int.Parse(w[0]) : 8, w.Length > 1 ? w[1] : null); break; }
                 default: Engine.Print("! unknown command: " + cmd); break;
             }
         } catch (Exception e) {

@@ -6,11 +6,15 @@ using UnityEngine;
 // transcript read back.
 public sealed class Session : IDisposable
 {
-    public readonly string DataDir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+    public readonly string DataDir;
+    readonly bool ownsDataDir;
     readonly StringWriter transcript = new StringWriter();
 
-    public Session(string scene = null, int seed = 1, Action beforeBoot = null)
+    // dataDir: reuse a folder (such as an earlier Session's DataDir), which is then left in place.
+    public Session(string scene = null, int seed = 1, Action beforeBoot = null, string dataDir = null)
     {
+        ownsDataDir = dataDir == null;
+        DataDir = dataDir ?? Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(DataDir);
         Engine.Out = transcript;
         Application.isEditor = true;
@@ -33,6 +37,8 @@ public sealed class Session : IDisposable
     public void Dispose()
     {
         Engine.Out = Console.Out;
-        try { Directory.Delete(DataDir, true); } catch (IOException) { }
+        if (ownsDataDir) {
+            try { Directory.Delete(DataDir, true); } catch (IOException) { }
+        }
     }
 }

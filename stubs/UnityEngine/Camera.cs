@@ -49,8 +49,8 @@ namespace UnityEngine
             return new Vector3(w * 0.5f + p.x * f / depth, h * 0.5f + p.y * f / depth, p.z);
         }
 
-        // Start hook: one rendered frame, in which each active camera sends OnWillRenderObject to
-        // the objects of the enabled renderers on active objects. No one calls it yet.
+        // One rendered frame, in which each active camera sends OnWillRenderObject to
+        // the objects of the enabled renderers on active objects. Engine.Step calls it each frame.
         internal static void RenderFrame()
         {
             foreach (Camera cam in Active()) {

@@ -59,6 +59,7 @@ namespace UnityEngine {
             RunCoroutines(false);
             Guard("DOTween.ManualUpdate", () => DG.Tweening.DOTween.ManualUpdate(Time.deltaTime, Time.unscaledDeltaTime));
             CallAll("LateUpdate");
+            Guard("Camera.RenderFrame", () => Camera.RenderFrame());
             RunCoroutines(true);
             RunDestroys();
             if (pendingScene != null) {
