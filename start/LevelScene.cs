@@ -344,6 +344,9 @@ public static partial class LevelScenes
         op.scoreToggle = Make.Tog("Hide Score", gameplay, "HIDE SCORE");
         op.notifToggle = Make.Tog("Score Notifications", gameplay, "SCORE NOTIFICATIONS");
         op.deleteButton = Make.Btn("Delete Save", gameplay, "DELETE SAVE DATA");
+        // The gameplay page links its navigation through the controls button, so it is there but hidden.
+        op.controlsButton = Make.Btn("Edit Controls", gameplay, "CONTROLS");
+        op.controlsButton.gameObject.SetActive(false);
         op.applyButton = Make.Btn("Apply", t, "APPLY", op.ApplyOptions);
         op.defaultButton = Make.Btn("Default", t, "DEFAULT", op.ResetToDefault);
         op.backButton = Make.Btn("Back", t, "BACK", op.LeaveMenu);

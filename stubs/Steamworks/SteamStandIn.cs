@@ -256,7 +256,7 @@ namespace Steamworks
         {
             if (!SteamAPI.running)
                 return false;
-            Engine.Print("[steam] achievement " + name + " progress " + current + "/" + max);
+            Engine.Print("[steam] progress " + name + " " + current + "/" + max);
             return true;
         }
 
