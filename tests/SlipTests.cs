@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -37,5 +38,15 @@ public class SlipTests
 
         string[] mines = Enumerable.Range(0, squad.transform.childCount).Select(i => squad.transform.GetChild(i).name).ToArray();
         Assert.Equal(new[] { "Mine1", "Mine2" }, mines);
+    }
+
+    [Fact]
+    public void ReleasingPitchStoresThePitchRateForItsEaseOut()
+    {
+        using (var s = new Session("AsteroidField", beforeBoot: () => LevelScenes.SetMissionPrefs("AsteroidEasyGoal"))) {
+            s.Run("wait 4\naxis Vertical Movement 1\nwait 1\naxis Vertical Movement 0\nwait 0.05");
+            float turnAmountY = (float)typeof(ShipScript).GetField("turnAmountY", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(ApplicationManager.player);
+            Assert.True(System.Math.Abs(turnAmountY) > 0.5f, "turnAmountY " + turnAmountY);
+        }
     }
 }
