@@ -307,61 +307,8 @@ public static partial class LevelScenes
         Make.Btn("Quit", p, "QUIT", ps.QuitGame);
         page.SetActive(true);
 
-        GameObject options = Options(canvas.transform, es);
+        GameObject options = MenuScene.Options(canvas.transform, null, null).gameObject;
         menu.menus = new List<CanvasGroup> { page.GetComponent<CanvasGroup>(), options.GetComponent<CanvasGroup>() };
-    }
-
-    // The options screen as in the menu scene, minus the controls and save deletion that only the
-    // menu offers; its script goes back to the pause page.
-    static GameObject Options(Transform canvas, EventSystem es)
-    {
-        GameObject go = Make.Screen("OptionsMenu", canvas);
-        Transform t = go.transform;
-        go.AddComponent<MainMenuScreen>();
-        OptionsMenuScript op = go.AddComponent<OptionsMenuScript>();
-        op.audioProfile = Assets.MenuSounds;
-        op.effectChangeSound = Assets.Blip;
-        op.deleteText = "SAVE DATA DELETED";
-        op.graphicsButton = Make.Btn("Graphics", t, "GRAPHICS", () => op.ShowGraphics(false));
-        op.soundButton = Make.Btn("Sound", t, "SOUND", op.ShowSound);
-        op.gameplayButton = Make.Btn("Gameplay", t, "GAMEPLAY", op.ShowGameplay);
-        op.menuContainer = Make.Obj("Menu Container", t);
-        Transform graphics = Make.Obj("Graphics Page", op.menuContainer.transform).transform;
-        Transform sound = Make.Obj("Sound Page", op.menuContainer.transform).transform;
-        sound.localPosition = new Vector3(800, 0, 0);
-        Transform gameplay = Make.Obj("Gameplay Page", op.menuContainer.transform).transform;
-        gameplay.localPosition = new Vector3(1600, 0, 0);
-        op.resolutionMenu = Selector("Resolution", graphics, "RESOLUTION", "Resolution Text");
-        op.fullscreenToggle = Make.Tog("Fullscreen", graphics, "FULLSCREEN");
-        op.monitorMenu = Selector("Monitor", graphics, "MONITOR", "Monitor Text");
-        op.monitorMenuL = Make.Btn("Monitor Left", graphics, "<", () => op.ChangeMonitorText(false));
-        op.monitorMenuR = Make.Btn("Monitor Right", graphics, ">", () => op.ChangeMonitorText(true));
-        op.qualityMenu = Selector("Quality", graphics, "QUALITY", "Quality Text");
-        op.masterVolumeButton = Selector("Master Volume", sound, "MASTER VOLUME", "Volume Text");
-        op.musicVolumeButton = Selector("Music Volume", sound, "MUSIC VOLUME", "Volume Text");
-        op.effectVolumeButton = Selector("Effect Volume", sound, "EFFECT VOLUME", "Volume Text");
-        op.invertYToggle = Make.Tog("Invert Y", gameplay, "INVERT Y");
-        op.scoreToggle = Make.Tog("Hide Score", gameplay, "HIDE SCORE");
-        op.notifToggle = Make.Tog("Score Notifications", gameplay, "SCORE NOTIFICATIONS");
-        op.deleteButton = Make.Btn("Delete Save", gameplay, "DELETE SAVE DATA");
-        // The gameplay page links its navigation through the controls button, so it is there but hidden.
-        op.controlsButton = Make.Btn("Edit Controls", gameplay, "CONTROLS");
-        op.controlsButton.gameObject.SetActive(false);
-        op.applyButton = Make.Btn("Apply", t, "APPLY", op.ApplyOptions);
-        op.defaultButton = Make.Btn("Default", t, "DEFAULT", op.ResetToDefault);
-        op.backButton = Make.Btn("Back", t, "BACK", op.LeaveMenu);
-        op.graphicsCollider = Make.Obj("Graphics Hitboxes", t);
-        op.soundCollider = Make.Obj("Sound Hitboxes", t);
-        op.gameplayCollider = Make.Obj("Gameplay Hitboxes", t);
-        return go;
-    }
-
-    static Button Selector(string name, Transform parent, string caption, string valueName)
-    {
-        Button b = Make.Btn(name, parent, null);
-        Make.Label("Label", b.transform, caption);
-        Make.Label(valueName, b.transform, "");
-        return b;
     }
 
     // ---------------------------------------------------------------- the results prefab

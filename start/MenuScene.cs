@@ -265,10 +265,26 @@ public static class MenuScene
 
     static MainMenuScreen BuildOptions(Transform canvas, MainMenuScript menu, EventSystem es, PlayerSaveData stats, GameObject camPos)
     {
+        OptionsMenuScript op = Options(canvas, menu, stats);
+        MainMenuScreen screen = op.GetComponent<MainMenuScreen>();
+        screen.cameraPos = camPos;
+        // Mouse hitboxes of each page (the options script switches them with the page).
+        op.monitorMenuLCollider = Hitbox("Monitor Left Hitbox", op.graphicsCollider.transform, op.monitorMenuL.gameObject, es).gameObject;
+        op.monitorMenuRCollider = Hitbox("Monitor Right Hitbox", op.graphicsCollider.transform, op.monitorMenuR.gameObject, es).gameObject;
+        op.scoreNotifCollider = Hitbox("Notifications Hitbox", op.gameplayCollider.transform, op.notifToggle.gameObject, es);
+        op.deleteCollider = Hitbox("Delete Hitbox", op.gameplayCollider.transform, op.deleteButton.gameObject, es);
+        return screen;
+    }
+
+    // The options screen of the menu scene and of the pause menu. The pause menu's (menu and stats
+    // null) lacks the controls and save deletion that only the menu offers: its controls button,
+    // which the gameplay page links its navigation through, is there but hidden, and its delete
+    // button does nothing.
+    internal static OptionsMenuScript Options(Transform canvas, MainMenuScript menu, PlayerSaveData stats)
+    {
         GameObject go = Make.Screen("OptionsMenu", canvas);
         Transform t = go.transform;
-        MainMenuScreen screen = go.AddComponent<MainMenuScreen>();
-        screen.cameraPos = camPos;
+        go.AddComponent<MainMenuScreen>();
         OptionsMenuScript op = go.AddComponent<OptionsMenuScript>();
         op.audioProfile = Assets.MenuSounds;
         op.effectChangeSound = Assets.Blip;
@@ -300,22 +316,23 @@ public static class MenuScene
         op.invertYToggle = Make.Tog("Invert Y", gameplay, "INVERT Y");
         op.scoreToggle = Make.Tog("Hide Score", gameplay, "HIDE SCORE");
         op.notifToggle = Make.Tog("Score Notifications", gameplay, "SCORE NOTIFICATIONS");
-        op.controlsButton = Make.Btn("Edit Controls", gameplay, "CONTROLS", op.LeaveMenu, () => menu.GoToMenu("ControlsMenu"));
-        op.deleteButton = Make.Btn("Delete Save", gameplay, "DELETE SAVE DATA", () => op.DeleteSaveData(stats));
+        if (menu != null) {
+            op.controlsButton = Make.Btn("Edit Controls", gameplay, "CONTROLS", op.LeaveMenu, () => menu.GoToMenu("ControlsMenu"));
+        } else {
+            op.controlsButton = Make.Btn("Edit Controls", gameplay, "CONTROLS");
+            op.controlsButton.gameObject.SetActive(false);
+        }
+        op.deleteButton = stats != null ? Make.Btn("Delete Save", gameplay, "DELETE SAVE DATA", () => op.DeleteSaveData(stats))
+            : Make.Btn("Delete Save", gameplay, "DELETE SAVE DATA");
 
         op.applyButton = Make.Btn("Apply", t, "APPLY", op.ApplyOptions);
         op.defaultButton = Make.Btn("Default", t, "DEFAULT", op.ResetToDefault);
-        // Back reverts what was not applied; the options script adds the return to the main menu.
+        // Back reverts what was not applied; the options script adds the return to its menu.
         op.backButton = Make.Btn("Back", t, "BACK", op.LeaveMenu);
 
-        // Mouse hitboxes of each page (the options script switches them with the page).
         op.graphicsCollider = Make.Obj("Graphics Hitboxes", t);
         op.soundCollider = Make.Obj("Sound Hitboxes", t);
         op.gameplayCollider = Make.Obj("Gameplay Hitboxes", t);
-        op.monitorMenuLCollider = Hitbox("Monitor Left Hitbox", op.graphicsCollider.transform, op.monitorMenuL.gameObject, es).gameObject;
-        op.monitorMenuRCollider = Hitbox("Monitor Right Hitbox", op.graphicsCollider.transform, op.monitorMenuR.gameObject, es).gameObject;
-        op.scoreNotifCollider = Hitbox("Notifications Hitbox", op.gameplayCollider.transform, op.notifToggle.gameObject, es);
-        op.deleteCollider = Hitbox("Delete Hitbox", op.gameplayCollider.transform, op.deleteButton.gameObject, es);
-        return screen;
+        return op;
     }
 }

@@ -23,10 +23,8 @@ namespace DG.Tweening.Core {
 
     /// <summary>A tween of a T1 property moved as a T2 value (Euler angles for rotations).</summary>
     public class TweenerCore<T1, T2, TPlugOptions> : Tweener where TPlugOptions : struct, IPlugOptions {
-        public T2 startValue;
-        public T2 endValue;
-        public DOGetter<T1> getter;
-        public DOSetter<T1> setter;
+        internal T2 startValue, endValue;
+        internal DOSetter<T1> setter;
         internal Func<T2> read;                   // the current value as a T2
         internal Func<T2, T2, float, T1> lerp;    // the value at an eased position 0..1
 
@@ -38,9 +36,9 @@ namespace DG.Tweening.Core {
 namespace DG.Tweening {
     public delegate void TweenCallback();
 
-    public enum Ease { Unset, Linear, InSine, OutSine, InOutSine, InQuad, OutQuad, InOutQuad, InCubic, OutCubic, InOutCubic }
+    public enum Ease { InOutSine, OutQuad }
 
-    public enum RotateMode { Fast, FastBeyond360, WorldAxisAdd, LocalAxisAdd }
+    public enum RotateMode { Fast }
 
     public abstract class Tween {
         public object id;
@@ -123,7 +121,7 @@ namespace DG.Tweening {
         }
 
         internal static TweenerCore<T1, T2, P> Make<T1, T2, P>(object target, DOGetter<T1> getter, DOSetter<T1> setter, Func<T2> read, T2 endValue, Func<T2, T2, float, T1> lerp, float duration) where P : struct, IPlugOptions {
-            var t = new TweenerCore<T1, T2, P> { getter = getter, setter = setter, read = read, lerp = lerp, endValue = endValue };
+            var t = new TweenerCore<T1, T2, P> { setter = setter, read = read, lerp = lerp, endValue = endValue };
             return Add(t, target, duration);
         }
 
@@ -196,19 +194,8 @@ namespace DG.Tweening {
         }
 
         internal static float Evaluate(Ease ease, float x) {
-            const float HalfPi = (float)(Math.PI / 2);
-            switch (ease) {
-                case Ease.Linear: return x;
-                case Ease.InSine: return 1 - (float)Math.Cos(x * HalfPi);
-                case Ease.OutSine: return (float)Math.Sin(x * HalfPi);
-                case Ease.InOutSine: return -0.5f * ((float)Math.Cos(Math.PI * x) - 1);
-                case Ease.InQuad: return x * x;
-                case Ease.InOutQuad: return x < 0.5f ? 2 * x * x : 1 - 2 * (1 - x) * (1 - x);
-                case Ease.InCubic: return x * x * x;
-                case Ease.OutCubic: return 1 - (1 - x) * (1 - x) * (1 - x);
-                case Ease.InOutCubic: return x < 0.5f ? 4 * x * x * x : 1 - 4 * (1 - x) * (1 - x) * (1 - x);
-                default: return x * (2 - x);   // OutQuad, DOTween's default ease
-            }
+            if (ease == Ease.InOutSine) return -0.5f * ((float)Math.Cos(Math.PI * x) - 1);
+            return x * (2 - x);   // OutQuad, DOTween's default ease
         }
 
         // Interpolations; at position 1 each gives the end value exactly.

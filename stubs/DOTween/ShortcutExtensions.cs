@@ -21,12 +21,11 @@ namespace DG.Tweening {
             return DOTween.Make<Color, Color, ColorOptions>(target, getter, alphaOnly, () => getter(), end, DOTween.Lerp, duration);
         }
 
-        // Rotations move Euler angles; Fast takes the shortest way round on each axis.
+        // Rotations move Euler angles the shortest way round on each axis (RotateMode.Fast).
         static TweenerCore<Quaternion, Vector3, QuaternionOptions> Rotate(Transform target, DOGetter<Quaternion> getter, DOSetter<Quaternion> setter, Func<Vector3> euler, Vector3 endValue, float duration, RotateMode mode) {
             return DOTween.Make<Quaternion, Vector3, QuaternionOptions>(target, getter, setter, euler, endValue, (a, b, t) => {
                 if (t >= 1) return Quaternion.Euler(b);
-                if (mode == RotateMode.Fast) return Quaternion.Euler(new Vector3(Angle(a.x, b.x, t), Angle(a.y, b.y, t), Angle(a.z, b.z, t)));
-                return Quaternion.Euler(DOTween.Lerp(a, b, t));
+                return Quaternion.Euler(new Vector3(Angle(a.x, b.x, t), Angle(a.y, b.y, t), Angle(a.z, b.z, t)));
             }, duration);
         }
 

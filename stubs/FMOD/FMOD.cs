@@ -1,36 +1,25 @@
 // Stand-in for the FMOD Studio API and its Unity integration (FMOD, FMOD.Studio, FMODUnity):
 // no sound, but events and buses keep their state and print "[music] ..." lines. An event plays
-// from start() until stop(); one Bus object per path keeps its volume. Handles are classes.
+// from start() until stop(); one Bus object per path prints the volume set. Handles are classes.
 using System.Collections.Generic;
 using System.Globalization;
 
 namespace FMOD {
-    public enum RESULT { OK, ERR_INVALID_HANDLE, ERR_EVENT_NOTFOUND }
+    public enum RESULT { OK, ERR_INVALID_HANDLE }
 }
 
 namespace FMOD.Studio {
-    public enum PLAYBACK_STATE { PLAYING, SUSTAINING, STOPPED, STARTING, STOPPING }
-    public enum STOP_MODE { ALLOWFADEOUT, IMMEDIATE }
+    public enum PLAYBACK_STATE { PLAYING, STOPPED }
+    public enum STOP_MODE { ALLOWFADEOUT }
 
-    public struct CPU_USAGE {
-        public float dspusage;
-        public float studiousage;
-    }
+    public struct CPU_USAGE { }
 
-    public abstract class HandleBase {
-        protected bool valid = true;
-
-        public bool isValid() { return valid; }
-    }
-
-    public class EventInstance : HandleBase {
+    public class EventInstance {
         PLAYBACK_STATE state = PLAYBACK_STATE.STOPPED;
-        float volume = 1f;
+        bool valid = true;
+        readonly string path;
 
         internal EventInstance(string path) { this.path = path; }
-
-        /// <summary>The event path the instance was created from.</summary>
-        public string path { get; }
 
         public RESULT start() {
             if (!valid) return RESULT.ERR_INVALID_HANDLE;
@@ -56,38 +45,20 @@ namespace FMOD.Studio {
             state = this.state;
             return valid ? RESULT.OK : RESULT.ERR_INVALID_HANDLE;
         }
-
-        public RESULT setVolume(float volume) {
-            this.volume = volume;
-            return RESULT.OK;
-        }
-
-        public RESULT getVolume(out float volume) {
-            volume = this.volume;
-            return RESULT.OK;
-        }
     }
 
-    public class Bus : HandleBase {
-        float volume = 1f;
+    public class Bus {
+        readonly string path;
 
         internal Bus(string path) { this.path = path; }
 
-        public string path { get; }
-
         public RESULT setVolume(float volume) {
-            this.volume = volume;
             UnityEngine.Engine.Print("[music] bus " + path + " volume " + volume.ToString("0.00", CultureInfo.InvariantCulture));
-            return RESULT.OK;
-        }
-
-        public RESULT getVolume(out float volume) {
-            volume = this.volume;
             return RESULT.OK;
         }
     }
 
-    public class System : HandleBase {
+    public class System {
         readonly Dictionary<string, Bus> buses = new Dictionary<string, Bus>();
 
         public RESULT getBus(string path, out Bus bus) {

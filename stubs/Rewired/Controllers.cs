@@ -1,6 +1,6 @@
 // Stand-in for Rewired's controllers, actions and element maps: a keyboard, a mouse and one
 // DualShock 4 joystick (fixed hardware type Guid) whose light extension records and prints the
-// colour set on it ("[light] R G B"); plus the ControlMapper remapping menu, which only records
+// colour set on it ("[light] R G B"); plus the ControlMapper remapping menu, which only prints
 // that it was opened ("[controls] remap open").
 using System;
 using System.Globalization;
@@ -9,12 +9,12 @@ using Rewired.Interfaces;
 using UnityEngine;
 
 namespace Rewired {
-    public enum ControllerType { Keyboard, Mouse, Joystick, Custom = 20 }
+    public enum ControllerType { Keyboard, Mouse, Joystick }
     public enum ControllerElementType { Axis, Button }
     public enum InputActionType { Axis, Button }
     public enum AxisRange { Full, Positive, Negative }
     public enum Pole { Positive, Negative }
-    public enum ModifierKey { None, Control, Alt, Shift, Command }
+    public enum ModifierKey { None }
 
     public abstract class Controller {
         public string name { get; protected set; }
@@ -27,17 +27,15 @@ namespace Rewired {
         }
     }
 
-    public abstract class ControllerWithMap : Controller { }
-
-    public sealed class Keyboard : ControllerWithMap {
+    public sealed class Keyboard : Controller {
         internal Keyboard() { name = "Keyboard"; type = ControllerType.Keyboard; }
     }
 
-    public sealed class Mouse : ControllerWithMap {
+    public sealed class Mouse : Controller {
         internal Mouse() { name = "Mouse"; type = ControllerType.Mouse; }
     }
 
-    public sealed class Joystick : ControllerWithMap {
+    public sealed class Joystick : Controller {
         /// <summary>The hardware type of the stand-in's only joystick, a DualShock 4.</summary>
         public static readonly Guid DualShock4Guid = new Guid("d5400000-0000-4000-8000-00000000d5d4");
 
@@ -112,11 +110,7 @@ namespace Rewired.ControllerExtensions {
     public abstract class ControllerExtension : IControllerExtensionSource { }
 
     public sealed class DualShock4Extension : ControllerExtension {
-        /// <summary>The colour last set on the light bar.</summary>
-        public Color lightColor { get; private set; }
-
         public void SetLightColor(Color color) {
-            lightColor = color;
             Engine.Print("[light] " + F(color.r) + " " + F(color.g) + " " + F(color.b));
         }
 
@@ -126,10 +120,7 @@ namespace Rewired.ControllerExtensions {
 
 namespace Rewired.UI.ControlMapper {
     public class ControlMapper : MonoBehaviour {
-        public bool isOpen;
-
         public void Open() {
-            isOpen = true;
             Engine.Print("[controls] remap open");
         }
     }

@@ -10,7 +10,7 @@ using UnityEngine;
 
 namespace Rewired {
     public static class ReInput {
-        public const int PlayerCount = 4;
+        const int PlayerCount = 4;
 
         static readonly PlayerHelper playerHelper = new PlayerHelper();
         static readonly MappingHelper mappingHelper = new MappingHelper();

@@ -1,14 +1,13 @@
-// Stand-in for UnityEngine's AudioSource and AudioClip: nothing is heard; Play and PlayOneShot
-// print "[sound] CLIPNAME" to the transcript, and isPlaying is true from Play until Stop.
+// Stand-in for UnityEngine's AudioSource and AudioClip: nothing is heard;
+// Play and PlayOneShot print "[sound] CLIPNAME" to the transcript, and isPlaying is true from
+// Play until Stop.
 namespace UnityEngine
 {
     public sealed class AudioClip : Object
     {
-        public float length { get; private set; }
-
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
         {
-            return new AudioClip { name = name, length = frequency > 0 ? (float)lengthSamples / frequency : 0f };
+            return new AudioClip { name = name };
         }
     }
 
@@ -17,8 +16,6 @@ namespace UnityEngine
         bool playing;
 
         public AudioClip clip { get; set; }
-        public float volume { get; set; } = 1f;
-        public bool loop { get; set; }
         public bool isPlaying { get { return playing; } }
 
         bool CanPlay { get { return enabled && gameObject.activeInHierarchy; } }
@@ -32,7 +29,6 @@ namespace UnityEngine
 
         public void Stop() { playing = false; }
 
-        public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
         public void PlayOneShot(AudioClip clip, float volumeScale)
         {
             if (CanPlay) Announce(clip);

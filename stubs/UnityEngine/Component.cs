@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine's Component, Behaviour and MonoBehaviour (lifecycle state, coroutines,
-// Invoke) and the yield instructions Coroutine, WaitForSeconds, WaitForSecondsRealtime,
-// WaitForEndOfFrame and CustomYieldInstruction. The frame loop that drives them is in Engine.cs.
+// Invoke) and the yield instructions Coroutine, WaitForSeconds and WaitForEndOfFrame. The frame
+// loop that drives them is in Engine.cs.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -13,26 +13,20 @@ namespace UnityEngine {
         public string tag { get => gameObject_.tag; set => gameObject_.tag = value; }
         internal override void ResetCopy() { base.ResetCopy(); gameObject_ = null; }
 
-        public bool CompareTag(string tag) => gameObject_.tag == tag;
+
         public T GetComponent<T>() => gameObject_.GetComponent<T>();
         public Component GetComponent(Type type) => gameObject_.GetComponent(type);
-        public bool TryGetComponent<T>(out T component) => gameObject_.TryGetComponent(out component);
+
         public T[] GetComponents<T>() => gameObject_.GetComponents<T>();
         public T GetComponentInChildren<T>() => gameObject_.GetComponentInChildren<T>(false);
         public T GetComponentInChildren<T>(bool includeInactive) => gameObject_.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>() => gameObject_.GetComponentsInChildren<T>(false);
         public T[] GetComponentsInChildren<T>(bool includeInactive) => gameObject_.GetComponentsInChildren<T>(includeInactive);
-        public T GetComponentInParent<T>() => gameObject_.GetComponentInParent<T>();
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) => gameObject_.GetComponentsInParent<T>(includeInactive);
 
-        public void SendMessage(string methodName) => gameObject_.SendMessage(methodName);
         public void SendMessage(string methodName, object value) => gameObject_.SendMessage(methodName, value);
-        public void SendMessage(string methodName, SendMessageOptions options) => gameObject_.SendMessage(methodName, options);
-        public void SendMessage(string methodName, object value, SendMessageOptions options) => gameObject_.SendMessage(methodName, value, options);
-        public void BroadcastMessage(string methodName) => gameObject_.BroadcastMessage(methodName);
-        public void BroadcastMessage(string methodName, object parameter) => gameObject_.BroadcastMessage(methodName, parameter);
-        public void BroadcastMessage(string methodName, SendMessageOptions options) => gameObject_.BroadcastMessage(methodName, options);
-        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) => gameObject_.BroadcastMessage(methodName, parameter, options);
+
+
+
     }
 
     public class Behaviour : Component {
@@ -68,7 +62,6 @@ namespace UnityEngine {
             else if (!want && live) { live = false; Engine.Call(this, "OnDisable"); }
         }
 
-        public static void print(object message) => Debug.Log(message);
 
         public Coroutine StartCoroutine(IEnumerator routine) => StartRoutine(routine, null);
         public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
@@ -93,18 +86,12 @@ namespace UnityEngine {
             co.Advance();
             return co;
         }
-        public void StopCoroutine(Coroutine routine) { if (routine != null && routine.owner == this) routine.done = true; }
-        public void StopCoroutine(IEnumerator routine) { foreach (var c in routines) if (c.routine == routine) c.done = true; }
-        public void StopCoroutine(string methodName) { foreach (var c in routines) if (c.name == methodName) c.done = true; }
-        public void StopAllCoroutines() { foreach (var c in routines) c.done = true; }
+        internal void StopAllCoroutines() { foreach (var c in routines) c.done = true; }
 
         public void Invoke(string methodName, float time) => Engine.invokes.Add(new Engine.Invocation(this, methodName, Time.time + time, 0));
         public void InvokeRepeating(string methodName, float time, float repeatRate) =>
             Engine.invokes.Add(new Engine.Invocation(this, methodName, Time.time + time, Math.Max(repeatRate, 1E-05f)));
-        public void CancelInvoke() { foreach (var i in Engine.invokes) if (i.owner == this) i.cancelled = true; }
-        public void CancelInvoke(string methodName) { foreach (var i in Engine.invokes) if (i.owner == this && i.method == methodName) i.cancelled = true; }
-        public bool IsInvoking() => Engine.invokes.Exists(i => i.owner == this && !i.cancelled);
-        public bool IsInvoking(string methodName) => Engine.invokes.Exists(i => i.owner == this && !i.cancelled && i.method == methodName);
+
     }
 
     public class YieldInstruction { }
@@ -114,19 +101,9 @@ namespace UnityEngine {
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
-    public class WaitForSecondsRealtime : YieldInstruction {
-        public float waitTime { get; set; }
-        public WaitForSecondsRealtime(float time) { waitTime = time; }
-    }
 
     public sealed class WaitForEndOfFrame : YieldInstruction { }
 
-    public abstract class CustomYieldInstruction : IEnumerator {
-        public abstract bool keepWaiting { get; }
-        public object Current => null;
-        public bool MoveNext() => keepWaiting;
-        public void Reset() { }
-    }
 
     // A running coroutine: resumed by Engine.Step when what it waits for is ready.
     public sealed class Coroutine : YieldInstruction {
@@ -142,11 +119,11 @@ namespace UnityEngine {
         internal bool Ready() {
             switch (wait) {
                 case WaitForSeconds _: return Time.time + 1E-05f >= until;
-                case WaitForSecondsRealtime _: return Time.realtimeSinceStartup + 1E-05f >= until;
+
                 case WaitForEndOfFrame _: return false;
                 case AsyncOperation a: return a.isDone;
                 case Coroutine c: return c.done;
-                case CustomYieldInstruction y: return !y.keepWaiting;
+
                 default: return true;
             }
         }
@@ -164,9 +141,9 @@ namespace UnityEngine {
             }
             wait = routine.Current;
             if (wait is WaitForSeconds w) until = Time.time + w.seconds;
-            else if (wait is WaitForSecondsRealtime r) until = Time.realtimeSinceStartup + r.waitTime;
+
             else if (wait is Coroutine c) c.waiter = this;
-            else if (wait is IEnumerator e && !(wait is CustomYieldInstruction)) {
+            else if (wait is IEnumerator e) {
                 var child = owner.StartRoutine(e, name);
                 wait = child;
                 if (child != null) child.waiter = this;

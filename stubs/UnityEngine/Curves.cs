@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine's AnimationCurve (Hermite keys, clamped outside the keyed range) and
-// Gradient (linear or fixed blend of colour and alpha keys).
+// Gradient (linear blend of colour and alpha keys).
 using System;
 using System.Linq;
 
@@ -25,20 +25,11 @@ namespace UnityEngine {
         }
         public int length => k.Length;
         public Keyframe this[int index] => k[index];
-        public int AddKey(float time, float value) => AddKey(new Keyframe(time, value));
-        public int AddKey(Keyframe key) {
-            keys = k.Concat(new[] { key }).ToArray();
-            return Array.FindIndex(k, x => x.time == key.time);
-        }
-        public void RemoveKey(int index) { keys = k.Where((x, i) => i != index).ToArray(); }
+
 
         public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd) =>
             new AnimationCurve(new Keyframe(timeStart, valueStart, 0, 0), new Keyframe(timeEnd, valueEnd, 0, 0));
-        public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd) {
-            float s = timeEnd != timeStart ? (valueEnd - valueStart) / (timeEnd - timeStart) : 0;
-            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0, s), new Keyframe(timeEnd, valueEnd, s, 0));
-        }
-        public static AnimationCurve Constant(float timeStart, float timeEnd, float value) => Linear(timeStart, value, timeEnd, value);
+
 
         public float Evaluate(float time) {
             if (k.Length == 0) return 0;
@@ -68,13 +59,12 @@ namespace UnityEngine {
         public GradientAlphaKey(float alpha, float time) { this.alpha = alpha; this.time = time; }
     }
 
-    public enum GradientMode { Blend, Fixed }
 
     [Serializable]
     public class Gradient {
         GradientColorKey[] ck = { new GradientColorKey(Color.white, 0), new GradientColorKey(Color.white, 1) };
         GradientAlphaKey[] ak = { new GradientAlphaKey(1, 0), new GradientAlphaKey(1, 1) };
-        public GradientMode mode { get; set; }
+
         public GradientColorKey[] colorKeys {
             get => (GradientColorKey[])ck.Clone();
             set => ck = (value ?? new GradientColorKey[0]).OrderBy(x => x.time).ToArray();
@@ -99,7 +89,7 @@ namespace UnityEngine {
             if (time <= t(0)) return v(0);
             for (int i = 0; i < n - 1; i++) {
                 if (time >= t(i + 1)) continue;
-                if (mode == GradientMode.Fixed) return v(i + 1);
+
                 float span = t(i + 1) - t(i), f = span > 0 ? (time - t(i)) / span : 1;
                 return v(i) * (1 - f) + v(i + 1) * f;
             }

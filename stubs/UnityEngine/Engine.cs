@@ -14,8 +14,8 @@ namespace UnityEngine {
         public static List<string> SceneNames = new List<string>();
         public static bool BuildingAssets;
         // raised by Reset so that other stand-ins can clear their static state
-        public static event Action Resetting;
-        public static string ActiveScene { get; internal set; } = "";
+        internal static event Action Resetting;
+        internal static string ActiveScene { get; set; } = "";
 
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
@@ -79,7 +79,6 @@ namespace UnityEngine {
                 if (!go.destroyed && go.transform.parent_ == null && !go.keep) DestroyNow(go);
             destroys.RemoveAll(d => d.obj.destroyed);
             ActiveScene = name;
-            Time.timeSinceLevelLoad = 0;
             Print("[scene] " + name);
             // as in a scene load, every object of the scene exists before the first Awake
             deferWake = true;

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+    public enum TextAnchor { UpperLeft }
 
     public class GUIStyleState
     {
@@ -23,7 +23,7 @@ namespace UnityEngine
         // Texts of the labels drawn since the start last cleared the list (when it calls OnGUI).
         internal static readonly List<string> labels = new List<string>();
 
-        public static void Label(Rect position, string text) { labels.Add(text); }
+
         public static void Label(Rect position, string text, GUIStyle style) { labels.Add(text); }
     }
 }

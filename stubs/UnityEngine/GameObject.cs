@@ -10,10 +10,7 @@ namespace UnityEngine {
         internal bool activeSelf_ = true, isAsset, keep;
         readonly RectTransform transform_;
 
-        public GameObject() : this("New Game Object") { }
-        public GameObject(string name, params Type[] components) : this(name) {
-            foreach (var t in components) AddComponent(t);
-        }
+
         public GameObject(string name) {
             this.name = name;
             isAsset = Engine.BuildingAssets;
@@ -26,7 +23,7 @@ namespace UnityEngine {
         public GameObject gameObject => this;
         public string tag { get; set; } = "Untagged";
         public int layer { get; set; }
-        public bool isStatic { get; set; }
+
         public bool activeSelf => activeSelf_;
         // false for assets (prefabs), as they are in no scene
         public bool activeInHierarchy => !isAsset && ActiveChain;
@@ -37,7 +34,7 @@ namespace UnityEngine {
                 return true;
             }
         }
-        public bool CompareTag(string tag) => this.tag == tag;
+
 
         public void SetActive(bool value) {
             if (activeSelf_ == value) return;
@@ -56,8 +53,7 @@ namespace UnityEngine {
         public Component AddComponent(Type type) {
             if (typeof(Transform).IsAssignableFrom(type)) return transform_;
             foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var r in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-                    if (r != null && !r.IsAbstract && GetComponent(r) == null) AddComponent(r);
+                if (!rc.m_Type0.IsAbstract && GetComponent(rc.m_Type0) == null) AddComponent(rc.m_Type0);
             var c = (Component)Activator.CreateInstance(type, true);
             Attach(c);
             if (c is MonoBehaviour b) b.Sync();
@@ -72,13 +68,13 @@ namespace UnityEngine {
             foreach (var c in components) if (type.IsInstanceOfType(c) && !c.destroyed) return c;
             return null;
         }
-        public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null; }
+
         public T[] GetComponents<T>() {
             var l = new List<T>();
             foreach (var c in components) if (c is T t && !c.destroyed) l.Add(t);
             return l.ToArray();
         }
-        public Component[] GetComponents(Type type) => components.FindAll(c => type.IsInstanceOfType(c) && !c.destroyed).ToArray();
+
 
         public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
         public T GetComponentInChildren<T>(bool includeInactive) {
@@ -101,21 +97,7 @@ namespace UnityEngine {
                 if (Collect(child, includeInactive, into, first) && first) return true;
             return false;
         }
-        public T GetComponentInParent<T>() => GetComponentInParent<T>(false);
-        public T GetComponentInParent<T>(bool includeInactive) {
-            for (var t = (Transform)transform_; t != null; t = t.parent_) {
-                if (!includeInactive && !t.gameObject_.ActiveChain) continue;
-                var c = t.gameObject_.GetComponent<T>();
-                if (c != null) return c;
-            }
-            return default;
-        }
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) {
-            var l = new List<T>();
-            for (var t = (Transform)transform_; t != null; t = t.parent_)
-                if (includeInactive || t.gameObject_.ActiveChain) l.AddRange(t.gameObject_.GetComponents<T>());
-            return l.ToArray();
-        }
+
 
         public static GameObject Find(string name) {
             foreach (var go in Engine.objects) {
@@ -134,15 +116,18 @@ namespace UnityEngine {
             }
             return !rooted || t == null;
         }
+
         public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
         public static GameObject FindGameObjectWithTag(string tag) {
             foreach (var go in Engine.objects) if (!go.destroyed && go.tag == tag && go.activeInHierarchy) return go;
             return null;
         }
+
+
+
         public static GameObject[] FindGameObjectsWithTag(string tag) =>
             Engine.objects.FindAll(go => !go.destroyed && go.tag == tag && go.activeInHierarchy).ToArray();
 
-        public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
         public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
         public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
         public void SendMessage(string methodName, object value, SendMessageOptions options) {
@@ -150,10 +135,8 @@ namespace UnityEngine {
             if (!Engine.Send(this, methodName, value) && options == SendMessageOptions.RequireReceiver)
                 Engine.Print("[error] SendMessage " + methodName + " has no receiver!");
         }
-        public void BroadcastMessage(string methodName) => BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        public void BroadcastMessage(string methodName, object parameter) => BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver);
-        public void BroadcastMessage(string methodName, SendMessageOptions options) => BroadcastMessage(methodName, null, options);
-        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) {
+        public void BroadcastMessage(string methodName, SendMessageOptions options) {
+            object parameter = null;
             if (!activeInHierarchy) return;
             bool any = false;
             var all = new List<GameObject>();

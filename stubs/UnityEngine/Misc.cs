@@ -12,7 +12,6 @@ namespace UnityEngine
         static readonly byte[] blankPng = Convert.FromBase64String(
             "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAIAAACQd1PeAAAADElEQVR4nGNgYGAAAAAEAAH2FzhVAAAAAElFTkSuQmCC");
 
-        public static void CaptureScreenshot(string filename) { CaptureScreenshot(filename, 1); }
 
         // Written at once; its folder is made when missing.
         public static void CaptureScreenshot(string filename, int superSize)
@@ -26,7 +25,7 @@ namespace UnityEngine
 
 namespace UnityEngine.Analytics
 {
-    public enum AnalyticsResult { Ok, NotInitialized, AnalyticsDisabled, TooManyItems, SizeLimitReached, TooManyRequests, InvalidData, UnsupportedPlatform }
+    public enum AnalyticsResult { Ok }
 
     public static class Analytics
     {

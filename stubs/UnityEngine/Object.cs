@@ -18,7 +18,7 @@ namespace UnityEngine {
             set { if (this is Component c && c.gameObject_ != null) c.gameObject_.name = value; else name_ = value; }
         }
         public HideFlags hideFlags { get; set; }
-        public int GetInstanceID() => id;
+
         public override string ToString() => name + " (" + GetType().FullName + ")";
         public override bool Equals(object o) => o is Object other ? this == other : o == null && destroyed;
         public override int GetHashCode() => id;
@@ -43,8 +43,7 @@ namespace UnityEngine {
             }
             Engine.destroys.Add((obj, Time.time + Math.Max(0f, t)));
         }
-        public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj);
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) => Engine.DestroyNow(obj);
+
 
         public static void DontDestroyOnLoad(Object target) {
             var go = target as GameObject ?? (target as Component)?.gameObject_;
@@ -52,29 +51,24 @@ namespace UnityEngine {
             go.transform.root.gameObject.keep = true;
         }
 
-        public static Object[] FindObjectsOfType(Type type) => Find(type, false).ToArray();
-        public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType<T>(false);
-        public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object => Find(typeof(T), includeInactive).ConvertAll(o => (T)o).ToArray();
-        public static T FindObjectOfType<T>() where T : Object { var l = Find(typeof(T), false); return l.Count > 0 ? (T)l[0] : null; }
-        public static Object FindObjectOfType(Type type) { var l = Find(type, false); return l.Count > 0 ? l[0] : null; }
-        static List<Object> Find(Type type, bool includeInactive) {
+
+        public static Object[] FindObjectsOfType(Type type) => Find(type).ToArray();
+        public static T[] FindObjectsOfType<T>() where T : Object => Find(typeof(T)).ConvertAll(o => (T)o).ToArray();
+        public static T FindObjectOfType<T>() where T : Object { var l = Find(typeof(T)); return l.Count > 0 ? (T)l[0] : null; }
+
+        static List<Object> Find(Type type) {
             var r = new List<Object>();
             foreach (var go in Engine.objects) {
-                if (go.destroyed || !includeInactive && !go.activeInHierarchy) continue;
+                if (go.destroyed || !go.activeInHierarchy) continue;
                 if (type.IsInstanceOfType(go)) r.Add(go);
                 else foreach (var c in go.components) if (type.IsInstanceOfType(c)) r.Add(c);
             }
             return r;
         }
 
-        public static Object Instantiate(Object original) => Copy(original, null, false, default, default, false);
-        public static Object Instantiate(Object original, Transform parent) => Copy(original, parent, false, default, default, false);
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) => Copy(original, parent, false, default, default, instantiateInWorldSpace);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Copy(original, null, true, position, rotation, false);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) => Copy(original, parent, true, position, rotation, false);
         public static T Instantiate<T>(T original) where T : Object => (T)Copy(original, null, false, default, default, false);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Copy(original, parent, false, default, default, false);
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Copy(original, parent, false, default, default, worldPositionStays);
+
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Copy(original, null, true, position, rotation, false);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Copy(original, parent, true, position, rotation, false);
 

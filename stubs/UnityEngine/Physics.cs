@@ -8,7 +8,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
+    public enum ForceMode { Force = 0, Impulse = 1 }
 
     public enum QueryTriggerInteraction { UseGlobal = 0, Ignore = 1, Collide = 2 }
 
@@ -229,8 +229,6 @@ namespace UnityEngine
             return s;
         }
 
-        // The point of this collider nearest to the given one (the point itself when inside).
-        public Vector3 ClosestPoint(Vector3 position) { return GetShape().Closest(position); }
     }
 
     internal struct Shape
@@ -274,7 +272,7 @@ namespace UnityEngine
     public class MeshCollider : Collider
     {
         public Mesh sharedMesh { get; set; }
-        public bool convex { get; set; }
+
         internal override Vector3 LocalCenter { get { return sharedMesh != null ? sharedMesh.bounds.center : Vector3.zero; } }
         internal override Vector3 LocalSize { get { return sharedMesh != null ? sharedMesh.bounds.size : Vector3.one; } }
     }
@@ -301,9 +299,7 @@ namespace UnityEngine
             if (isKinematic) return;
             switch (mode) {
                 case ForceMode.Force: accel += force * InvMass; break;
-                case ForceMode.Acceleration: accel += force; break;
                 case ForceMode.Impulse: velocity += force * InvMass; break;
-                default: velocity += force; break;
             }
         }
 
@@ -313,9 +309,7 @@ namespace UnityEngine
             if (isKinematic) return;
             switch (mode) {
                 case ForceMode.Force: angularAccel += torque * InvMass; break;
-                case ForceMode.Acceleration: angularAccel += torque; break;
                 case ForceMode.Impulse: angularVelocity += torque * InvMass; break;
-                default: angularVelocity += torque; break;
             }
         }
 
@@ -366,10 +360,9 @@ namespace UnityEngine
 
     public struct ContactPoint
     {
-        internal ContactPoint(Vector3 point, Vector3 normal, Collider other) { this.point = point; this.normal = normal; otherCollider = other; }
+        internal ContactPoint(Vector3 point, Vector3 normal) { this.point = point; this.normal = normal; }
         public Vector3 point { get; }
         public Vector3 normal { get; }
-        public Collider otherCollider { get; }
     }
 
     // What the receiving collider hit: gameObject and transform are those of the other
@@ -380,7 +373,7 @@ namespace UnityEngine
         {
             collider = other;
             rigidbody = other.attachedRigidbody;
-            contacts = new[] { new ContactPoint(point, normal, other) };
+            contacts = new[] { new ContactPoint(point, normal) };
         }
         public Collider collider { get; }
         public Rigidbody rigidbody { get; }

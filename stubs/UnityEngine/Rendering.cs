@@ -83,12 +83,9 @@ namespace UnityEngine
         public void SetFloat(string name, float value) { values[name] = value; }
         public float GetFloat(string name) { return Get<float>(name); }
         public void SetVector(string name, Vector4 value) { values[name] = value; }
-        public Vector4 GetVector(string name) { return Get<Vector4>(name); }
         public void SetTexture(string name, Texture value) { values[name] = value; }
-        public Texture GetTexture(string name) { return Get<Texture>(name); }
         public void EnableKeyword(string keyword) { keywords.Add(keyword); }
         public void DisableKeyword(string keyword) { keywords.Remove(keyword); }
-        public bool IsKeywordEnabled(string keyword) { return keywords.Contains(keyword); }
     }
 
     public class Texture : Object
@@ -145,37 +142,11 @@ namespace UnityEngine
     public sealed class Mesh : Object
     {
         public Vector3[] vertices { get; set; } = new Vector3[0];
-        public Vector3[] normals { get; set; } = new Vector3[0];
         public Vector2[] uv { get; set; } = new Vector2[0];
         public Vector2[] uv2 { get; set; } = new Vector2[0];
         public Color[] colors { get; set; } = new Color[0];
         public int[] triangles { get; set; } = new int[0];
         public Bounds bounds { get; set; }
-
-        public void RecalculateBounds()
-        {
-            if (vertices.Length == 0) { bounds = new Bounds(Vector3.zero, Vector3.zero); return; }
-            Vector3 lo = vertices[0], hi = vertices[0];
-            foreach (Vector3 v in vertices) {
-                lo = new Vector3(Math.Min(lo.x, v.x), Math.Min(lo.y, v.y), Math.Min(lo.z, v.z));
-                hi = new Vector3(Math.Max(hi.x, v.x), Math.Max(hi.y, v.y), Math.Max(hi.z, v.z));
-            }
-            bounds = new Bounds((lo + hi) * 0.5f, hi - lo);
-        }
-
-        // Each vertex gets the normalized sum of its triangles' face normals.
-        public void RecalculateNormals()
-        {
-            Vector3[] n = new Vector3[vertices.Length];
-            for (int i = 0; i + 2 < triangles.Length; i += 3) {
-                int a = triangles[i], b = triangles[i + 1], c = triangles[i + 2];
-                Vector3 face = Physics.Cross(vertices[b] - vertices[a], vertices[c] - vertices[a]);
-                n[a] += face; n[b] += face; n[c] += face;
-            }
-            for (int i = 0; i < n.Length; i++)
-                n[i] = n[i].sqrMagnitude > 0f ? n[i].normalized : Vector3.zero;
-            normals = n;
-        }
     }
 
     public sealed class MeshFilter : Component
@@ -189,7 +160,7 @@ namespace UnityEngine
         public float intensity { get; set; } = 1f;
     }
 
-    public enum ParticleSystemSimulationSpace { Local = 0, World = 1, Custom = 2 }
+    public enum ParticleSystemSimulationSpace { Local = 0, World = 1 }
 
     // Plays, pauses and stops as told and keeps its settings and the particles given to it.
     public sealed class ParticleSystem : Component

@@ -5,29 +5,27 @@ namespace UnityEngine {
         public const float FrameLength = 1f / 60f;
         public static float deltaTime { get; private set; } = FrameLength;
         public static float unscaledDeltaTime { get; private set; } = FrameLength;
-        public static float smoothDeltaTime => deltaTime;
+
         public static float time { get; private set; }
-        public static float unscaledTime { get; private set; }
-        public static float timeSinceLevelLoad { get; internal set; }
+
         public static float realtimeSinceStartup { get; private set; }
         public static int frameCount { get; private set; }
         public static float timeScale { get; set; } = 1f;
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float fixedTime => time;
+
 
         internal static void Advance() {
             unscaledDeltaTime = FrameLength;
             deltaTime = FrameLength * timeScale;
             time += deltaTime;
-            timeSinceLevelLoad += deltaTime;
-            unscaledTime += FrameLength;
+
             realtimeSinceStartup += FrameLength;
             frameCount++;
         }
 
         internal static void Reset() {
             deltaTime = unscaledDeltaTime = FrameLength;
-            time = unscaledTime = timeSinceLevelLoad = realtimeSinceStartup = 0;
+            time = realtimeSinceStartup = 0;
             frameCount = 0;
             timeScale = 1f;
             fixedDeltaTime = 0.02f;

@@ -40,11 +40,11 @@ namespace UnityEngine {
         public Transform root { get { var t = this; while (t.parent_ != null) t = t.parent_; return t; } }
         public int childCount => children.Count;
         public Transform GetChild(int index) {
-            if (index < 0 || index >= children.Count) throw new UnityException("Transform child out of bounds");
+            if (index < 0 || index >= children.Count) throw new IndexOutOfRangeException("Transform child out of bounds");
             return children[index];
         }
         public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
-        public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t.parent_) if (ReferenceEquals(t, p)) return true; return false; }
+        bool IsChildOf(Transform p) { for (var t = this; t != null; t = t.parent_) if (ReferenceEquals(t, p)) return true; return false; }
 
         public void SetParent(Transform p) => SetParent(p, true);
         public void SetParent(Transform p, bool worldPositionStays) {
@@ -74,19 +74,16 @@ namespace UnityEngine {
         internal void CopyFrom(Transform s) {
             localPosition_ = s.localPosition_; localRotation_ = s.localRotation_; localScale_ = s.localScale_;
             if (this is RectTransform r && s is RectTransform sr) {
-                r.sizeDelta = sr.sizeDelta; r.pivot = sr.pivot; r.anchorMin = sr.anchorMin; r.anchorMax = sr.anchorMax;
+                r.sizeDelta = sr.sizeDelta; r.pivot = sr.pivot;
             }
         }
 
         public void DetachChildren() { foreach (var c in children.ToArray()) c.SetParent(null, true); }
-        public int GetSiblingIndex() => parent_ != null ? parent_.children.IndexOf(this) : Engine.objects.FindAll(g => g.transform.parent_ == null).IndexOf(gameObject_);
-        public void SetSiblingIndex(int index) {
+        public void SetAsFirstSibling() {
             if (parent_ == null) return;
             parent_.children.Remove(this);
-            parent_.children.Insert(Math.Max(0, Math.Min(index, parent_.children.Count)), this);
+            parent_.children.Insert(0, this);
         }
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
 
         public Transform Find(string n) {
             var cur = this;
@@ -104,7 +101,7 @@ namespace UnityEngine {
             for (var t = this; t != null; t = t.parent_) p = t.localPosition_ + t.localRotation_ * Vector3.Scale(t.localScale_, p);
             return p;
         }
-        public Vector3 TransformPoint(float x, float y, float z) => TransformPoint(new Vector3(x, y, z));
+
         public Vector3 InverseTransformPoint(Vector3 p) {
             if (parent_ != null) p = parent_.InverseTransformPoint(p);
             p = Quaternion.Inverse(localRotation_) * (p - localPosition_);
@@ -112,16 +109,14 @@ namespace UnityEngine {
         }
         public Vector3 TransformDirection(Vector3 d) => rotation * d;
         public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
-        public Vector3 TransformVector(Vector3 v) => TransformPoint(v) - TransformPoint(Vector3.zero);
-        public Vector3 InverseTransformVector(Vector3 v) => InverseTransformPoint(v) - InverseTransformPoint(Vector3.zero);
+
+
 
         public void Translate(Vector3 translation) => Translate(translation, Space.Self);
         public void Translate(Vector3 translation, Space relativeTo) =>
             position += relativeTo == Space.World ? translation : TransformDirection(translation);
-        public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z), Space.Self);
-        public void Translate(float x, float y, float z, Space relativeTo) => Translate(new Vector3(x, y, z), relativeTo);
-        public void Translate(Vector3 translation, Transform relativeTo) =>
-            position += relativeTo != null ? relativeTo.TransformDirection(translation) : translation;
+
+
 
         public void Rotate(Vector3 eulers) => Rotate(eulers, Space.Self);
         public void Rotate(Vector3 eulers, Space relativeTo) {
@@ -130,21 +125,11 @@ namespace UnityEngine {
             else rotation = q * rotation;
         }
         public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z), Space.Self);
-        public void Rotate(float x, float y, float z, Space relativeTo) => Rotate(new Vector3(x, y, z), relativeTo);
-        public void Rotate(Vector3 axis, float angle) => Rotate(axis, angle, Space.Self);
-        public void Rotate(Vector3 axis, float angle, Space relativeTo) {
-            if (relativeTo == Space.Self) localRotation = localRotation_ * Quaternion.AngleAxis(angle, axis);
-            else rotation = Quaternion.AngleAxis(angle, axis) * rotation;
-        }
-        public void RotateAround(Vector3 point, Vector3 axis, float angle) {
-            var q = Quaternion.AngleAxis(angle, axis);
-            position = point + q * (position - point);
-            rotation = q * rotation;
-        }
+
+
 
         public void LookAt(Transform target) => LookAt(target.position, Vector3.up);
         public void LookAt(Transform target, Vector3 worldUp) => LookAt(target.position, worldUp);
-        public void LookAt(Vector3 worldPosition) => LookAt(worldPosition, Vector3.up);
         public void LookAt(Vector3 worldPosition, Vector3 worldUp) {
             var d = worldPosition - position;
             if (d.sqrMagnitude > 1E-12f) rotation = Quaternion.LookRotation(d, worldUp);
@@ -155,13 +140,12 @@ namespace UnityEngine {
         internal RectTransform() { }
         public Vector2 sizeDelta { get; set; } = new Vector2(100, 100);
         public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
-        public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
-        public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
+
         public Vector2 anchoredPosition {
             get => new Vector2(localPosition_.x, localPosition_.y);
             set => localPosition_ = new Vector3(value.x, value.y, localPosition_.z);
         }
-        public Vector3 anchoredPosition3D { get => localPosition_; set => localPosition_ = value; }
+
         public Rect rect => new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y);
         public void GetLocalCorners(Vector3[] fourCornersArray) {
             var r = rect;
@@ -170,13 +154,7 @@ namespace UnityEngine {
             fourCornersArray[2] = new Vector3(r.xMax, r.yMax, 0);
             fourCornersArray[3] = new Vector3(r.xMax, r.yMin, 0);
         }
-        public void GetWorldCorners(Vector3[] fourCornersArray) {
-            GetLocalCorners(fourCornersArray);
-            for (int i = 0; i < 4; i++) fourCornersArray[i] = TransformPoint(fourCornersArray[i]);
-        }
-        public void SetSizeWithCurrentAnchors(RectTransform.Axis axis, float size) =>
-            sizeDelta = axis == Axis.Horizontal ? new Vector2(size, sizeDelta.y) : new Vector2(sizeDelta.x, size);
-        public enum Axis { Horizontal, Vertical }
+
     }
 
     // Overlay canvases only: a screen point is a world position, so the camera is not used.
@@ -187,7 +165,4 @@ namespace UnityEngine {
         }
     }
 
-    public class UnityException : Exception {
-        public UnityException(string message) : base(message) { }
-    }
 }

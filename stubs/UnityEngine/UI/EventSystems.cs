@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.EventSystems: the EventSystem (current selection, OnSelect/OnDeselect,
-// submit and explicit-navigation moves that the start drives), event data, the handler
+// Stand-in for UnityEngine.EventSystems: the EventSystem (current selection, OnSelect, and the
+// submit that the start drives), event data, the handler
 // interfaces and ExecuteEvents.Execute, which calls a handler on every active and enabled
 // component of the target that implements it.
 using System.Collections.Generic;
@@ -9,45 +9,20 @@ namespace UnityEngine.EventSystems
 {
     public interface IEventSystemHandler { }
     public interface ISelectHandler : IEventSystemHandler { void OnSelect(BaseEventData eventData); }
-    public interface IDeselectHandler : IEventSystemHandler { void OnDeselect(BaseEventData eventData); }
     public interface ISubmitHandler : IEventSystemHandler { void OnSubmit(BaseEventData eventData); }
     public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
-    public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
     public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
     public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
-    public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
-    public interface IMoveHandler : IEventSystemHandler { void OnMove(AxisEventData eventData); }
 
-    public enum MoveDirection { Left, Up, Right, Down, None }
-
-    public abstract class AbstractEventData
+    public class BaseEventData
     {
-        protected bool m_Used;
-        public virtual bool used { get { return m_Used; } }
-        public virtual void Use() { m_Used = true; }
-        public virtual void Reset() { m_Used = false; }
-    }
-
-    public class BaseEventData : AbstractEventData
-    {
-        EventSystem system;
-        public BaseEventData(EventSystem eventSystem) { system = eventSystem; }
-        public GameObject selectedObject {
-            get { return system != null ? system.currentSelectedGameObject : null; }
-            set { if (system != null) system.SetSelectedGameObject(value); }
-        }
+        public BaseEventData(EventSystem eventSystem) { }
     }
 
     public class PointerEventData : BaseEventData
     {
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
         public Vector2 position { get; set; }
-    }
-
-    public class AxisEventData : BaseEventData
-    {
-        public AxisEventData(EventSystem eventSystem) : base(eventSystem) { }
-        public MoveDirection moveDir { get; set; }
     }
 
     public class UIBehaviour : MonoBehaviour
@@ -62,8 +37,6 @@ namespace UnityEngine.EventSystems
 
         public static EventFunction<ISubmitHandler> submitHandler { get; } = (h, d) => h.OnSubmit(d);
         public static EventFunction<ISelectHandler> selectHandler { get; } = (h, d) => h.OnSelect(d);
-        public static EventFunction<IDeselectHandler> deselectHandler { get; } = (h, d) => h.OnDeselect(d);
-        public static EventFunction<IMoveHandler> moveHandler { get; } = (h, d) => h.OnMove((AxisEventData)d);
 
         public static bool Execute<T>(GameObject target, BaseEventData eventData, EventFunction<T> functor) where T : IEventSystemHandler
         {
@@ -107,8 +80,7 @@ namespace UnityEngine.EventSystems
             get { return selected != null ? selected : null; }
         }
 
-        // Deselects the old object (IDeselectHandler), then selects the new one (ISelectHandler).
-        // A call made from inside OnSelect/OnDeselect is ignored, as in Unity.
+        // Selects the new object (ISelectHandler). A call made from inside OnSelect is ignored, as in Unity.
         public void SetSelectedGameObject(GameObject obj)
         {
             if (selecting || obj == selected) return;
@@ -116,7 +88,6 @@ namespace UnityEngine.EventSystems
             selecting = true;
             try {
                 BaseEventData data = new BaseEventData(this);
-                ExecuteEvents.Execute(selected, data, ExecuteEvents.deselectHandler);
                 selected = obj;
                 ExecuteEvents.Execute(obj, data, ExecuteEvents.selectHandler);
             } finally {
@@ -130,16 +101,6 @@ namespace UnityEngine.EventSystems
         {
             if (!IsActive() || currentSelectedGameObject == null) return false;
             return ExecuteEvents.Execute(currentSelectedGameObject, new BaseEventData(this), ExecuteEvents.submitHandler);
-        }
-
-        // Start hook: the input module's move (x, y each -1, 0 or 1) along the selection's navigation.
-        public bool Move(float x, float y)
-        {
-            if (!IsActive() || currentSelectedGameObject == null) return false;
-            AxisEventData data = new AxisEventData(this);
-            data.moveDir = x < 0 ? MoveDirection.Left : x > 0 ? MoveDirection.Right : y > 0 ? MoveDirection.Up : y < 0 ? MoveDirection.Down : MoveDirection.None;
-            if (data.moveDir == MoveDirection.None) return false;
-            return ExecuteEvents.Execute(currentSelectedGameObject, data, ExecuteEvents.moveHandler);
         }
 
         internal static void Reset()

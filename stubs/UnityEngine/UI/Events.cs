@@ -31,18 +31,12 @@ namespace UnityEngine.Events
         {
             Runtime.Clear();
         }
-
-        public int GetPersistentEventCount()
-        {
-            return Persistent.Count;
-        }
     }
 
     [Serializable]
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) { if (call != null) Runtime.Add(call); }
-        public void RemoveListener(UnityAction call) { Runtime.Remove(call); }
         public void AddPersistentListener(UnityAction call) { if (call != null) Persistent.Add(call); }
 
         public void Invoke()
@@ -56,7 +50,6 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) { if (call != null) Runtime.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { Runtime.Remove(call); }
         public void AddPersistentListener(UnityAction<T0> call) { if (call != null) Persistent.Add(call); }
         public void AddPersistentListener(UnityAction call) { if (call != null) Persistent.Add(call); }
 
