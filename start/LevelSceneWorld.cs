@@ -440,30 +440,18 @@ public static partial class LevelScenes
 
     // ---------------------------------------------------------------- star field
 
-    // A random sky, or (AlienSpace) the sky imported from the star catalogue shipped with the start.
+    // A random sky, or (AlienSpace) the sky imported from the star catalogue that the start ships
+    // beside itself (start/stars.csv).
     static GameObject StarField(bool csv)
     {
         GameObject go = Make.Obj("StarField", null, false);
         PAStarField f = go.AddComponent<PAStarField>();
         f.starCount = 2000;
         f.colorGradient = Grad(new Color(0.7f, 0.8f, 1f), new Color(1f, 0.9f, 0.7f));
-        string catalogue = csv ? StarCatalogue() : null;
-        if (catalogue != null) {
+        if (csv) {
             f.mode = PAStarField.GenerationMode.Import;
-            f.csvAsset = new TextAsset(File.ReadAllText(catalogue));
-        } else if (csv) {
-            Debug.LogError("Star catalogue stars.csv not found; the sky is random");
+            f.csvAsset = new TextAsset(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "stars.csv")));
         }
         return go;
-    }
-
-    // The catalogue ships as start/stars.csv (copied beside the program, or found from the
-    // working directory up).
-    static string StarCatalogue()
-    {
-        string file = Path.Combine(AppContext.BaseDirectory, "stars.csv");
-        for (string dir = Environment.CurrentDirectory; !File.Exists(file) && dir != null; dir = Path.GetDirectoryName(dir))
-            file = Path.Combine(dir, "start", "stars.csv");
-        return File.Exists(file) ? file : null;
     }
 }

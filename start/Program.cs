@@ -69,6 +69,11 @@ public static class Host
             Engine.LoadScene("Boot");
         } else {
             SaveLoadManager.LoadOptions();
+            // A level needs a mission, chosen as the bounty board would: the first of that scene
+            // when none stored is one.
+            Mission[] missions = Resources.LoadAll("Missions").Cast<Mission>().Where(m => m.sceneName == scene).ToArray();
+            if (missions.Length > 0 && !missions.Any(m => m.name == PlayerPrefs.GetString("Mission")))
+                PlayerPrefs.SetString("Mission", missions[0].name);
             Engine.LoadScene(scene);
         }
     }
