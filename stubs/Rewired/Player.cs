@@ -1,7 +1,7 @@
 // Stand-in for Rewired's Player: buttons and axes by action name, set by the start through
 // SetButton/SetAxis; a button is down in the frame it becomes held and up in the frame it is
-// released. Its controllers give the keyboard, the connected joysticks, the last active
-// controller and the element maps of the default mapping.
+// released, and moves the axes that share its keyboard key. Its controllers give the keyboard,
+// the connected joysticks, the last active controller and the element maps of the default mapping.
 using System.Collections.Generic;
 
 namespace Rewired {
@@ -37,7 +37,26 @@ namespace Rewired {
 
         public float GetAxis(string actionName) {
             if (axes.TryGetValue(actionName, out float v) && v != 0f) return v;
-            return held.TryGetValue(actionName, out bool h) && h ? 1f : 0f;
+            if (held.TryGetValue(actionName, out bool h) && h) return 1f;
+            return SharedKeys(actionName);
+        }
+
+        // A held button moves every axis bound to the same keyboard key, as one key press would
+        // (Menu Left gives Horizontal Menu -1).
+        float SharedKeys(string actionName) {
+            InputAction action = ReInput.mapping.GetAction(actionName);
+            if (action == null || action.type != InputActionType.Axis) return 0f;
+            float value = 0f;
+            foreach (ActionElementMap key in ReInput.mapping.maps) {
+                if (key.actionId != action.id || key.controllerType != ControllerType.Keyboard) continue;
+                foreach (ActionElementMap other in ReInput.mapping.maps) {
+                    InputAction button = ReInput.mapping.GetAction(other.actionId);
+                    if (other.controllerType == ControllerType.Keyboard && other.keyCode == key.keyCode && button.type == InputActionType.Button
+                        && held.TryGetValue(button.name, out bool down) && down)
+                        value += key.axisContribution == Pole.Positive ? 1f : -1f;
+                }
+            }
+            return value;
         }
 
         public float GetAxisRaw(string actionName) { return GetAxis(actionName); }
