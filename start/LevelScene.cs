@@ -33,11 +33,7 @@ public static partial class LevelScenes
     public static void Build(string scene)
     {
         if (GameObject.FindGameObjectWithTag("AudioSource") == null) BootScene.AudioSources();
-        GameObject esGo = Make.Obj("EventSystem", null, false);
-        EventSystem es = esGo.AddComponent<EventSystem>();
-        esGo.AddComponent<EventManagerScript>();
-        esGo.SetActive(true);
-        EventSystem.current = es;
+        EventSystem es = MenuScene.Events();
 
         GameObject mmGo = Make.Obj("MissionManager", null, false);
         mmGo.tag = "MissionManager";
@@ -100,8 +96,8 @@ public static partial class LevelScenes
         ps.audioProfile = Sounds<PlayerAudioProfile>("Player ");
         ps.engineAudio = root.AddComponent<AudioSource>();
         ps.boostAudio = root.AddComponent<AudioSource>();
-        ps.engineAudio.clip = Clip("Engine Loop");
-        ps.boostAudio.clip = Clip("Boost Loop");
+        ps.engineAudio.clip = Assets.Clip("Engine Loop");
+        ps.boostAudio.clip = Assets.Clip("Boost Loop");
         ps.musicEvent = "event:/Music/" + scene;
 
         // Flight (ShipScript); the chosen parts add 5 speed or turn per stat point.
@@ -511,11 +507,6 @@ public static partial class LevelScenes
         try { return build(); } finally { Engine.BuildingAssets = was; }
     }
 
-    static AudioClip Clip(string name)
-    {
-        return AudioClip.Create(name, 441, 1, 44100, false);
-    }
-
     /// <summary>An audio profile whose every clip field holds a blank clip named after it.</summary>
     static T Sounds<T>(string name) where T : AudioProfile
     {
@@ -523,7 +514,7 @@ public static partial class LevelScenes
         p.name = name.Trim();
         foreach (FieldInfo f in typeof(T).GetFields())
             if (f.FieldType == typeof(AudioClip))
-                f.SetValue(p, Clip(f.Name == "defaultSound" ? name.Trim() : name + f.Name));
+                f.SetValue(p, Assets.Clip(f.Name == "defaultSound" ? name.Trim() : name + f.Name));
         return p;
     }
 

@@ -162,7 +162,7 @@ public static partial class LevelScenes
         f.shotParticleTop = Prefab(() => Make.Obj("ShotFlashTop").AddComponent<ParticleSystem>());
         f.shotParticleSide = Prefab(() => Make.Obj("ShotFlashSide").AddComponent<ParticleSystem>());
         f.audioProfile = Sounds<FrigateAudioProfile>("Frigate");
-        f.audioProfile.turretSounds.Add(Clip("Turret Fire"));
+        f.audioProfile.turretSounds.Add(Assets.Clip("Turret Fire"));
         MarkerObject m = go.AddComponent<MarkerObject>();
         m.spawnMarkerAtStart = true;
         m.markerType = UIScript.MarkerType.Enemy;
@@ -187,7 +187,7 @@ public static partial class LevelScenes
         s.explosionTime = 0.5f;
         s.posPrefab = Make.Obj("ShotTarget");
         s.audioProfile = Sounds<ExplosiveShotAudioProfile>("Shot");
-        s.audioProfile.explosionSounds.Add(Clip("Shot Explosion"));
+        s.audioProfile.explosionSounds.Add(Assets.Clip("Shot Explosion"));
         return s;
     }
 

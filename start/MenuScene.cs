@@ -12,11 +12,7 @@ public static class MenuScene
 {
     public static void Build()
     {
-        GameObject esGo = Make.Obj("EventSystem", null, false);
-        EventSystem es = esGo.AddComponent<EventSystem>();
-        esGo.AddComponent<EventManagerScript>();
-        esGo.SetActive(true);
-        EventSystem.current = es;
+        EventSystem es = Events();
 
         GameObject camGo = Make.Obj("Main Camera");
         camGo.tag = "MainCamera";
@@ -106,6 +102,17 @@ public static class MenuScene
         // Coming back from a run opens the bounty board.
         menu.OverrideScreen = board;
         canvas.SetActive(true);
+    }
+
+    /// <summary>The scene's EventSystem with EventManagerScript (the menu and the levels).</summary>
+    internal static EventSystem Events()
+    {
+        GameObject go = Make.Obj("EventSystem", null, false);
+        EventSystem es = go.AddComponent<EventSystem>();
+        go.AddComponent<EventManagerScript>();
+        go.SetActive(true);
+        EventSystem.current = es;
+        return es;
     }
 
     static Button MenuButton(Button b)

@@ -271,8 +271,7 @@ public static class Host
 
     static bool Matches(GameObject go, string name)
     {
-        if (go.name == name) return true;
-        return name.Contains('/') && ("/" + PathOf(go.transform)).EndsWith("/" + name);
+        return go.name == name || name.Contains('/') && GameObject.PathMatches(go.transform, name);
     }
 
     /// <summary>The first active object with this name (or ending in this path a/b), in hierarchy order.</summary>

@@ -108,19 +108,19 @@ namespace DG.Tweening {
         }
 
         public static TweenerCore<float, float, FloatOptions> To(DOGetter<float> getter, DOSetter<float> setter, float endValue, float duration) {
-            return Make<float, float, FloatOptions>(null, getter, setter, () => getter(), endValue, Lerp, duration);
+            return Make<float, float, FloatOptions>(null, setter, () => getter(), endValue, Lerp, duration);
         }
 
         public static TweenerCore<int, int, NoOptions> To(DOGetter<int> getter, DOSetter<int> setter, int endValue, float duration) {
-            return Make<int, int, NoOptions>(null, getter, setter, () => getter(), endValue,
+            return Make<int, int, NoOptions>(null, setter, () => getter(), endValue,
                 (a, b, t) => t >= 1 ? b : (int)Math.Round(a + (b - a) * (double)t), duration);
         }
 
         public static TweenerCore<UnityEngine.Color, UnityEngine.Color, ColorOptions> To(DOGetter<UnityEngine.Color> getter, DOSetter<UnityEngine.Color> setter, UnityEngine.Color endValue, float duration) {
-            return Make<UnityEngine.Color, UnityEngine.Color, ColorOptions>(null, getter, setter, () => getter(), endValue, Lerp, duration);
+            return Make<UnityEngine.Color, UnityEngine.Color, ColorOptions>(null, setter, () => getter(), endValue, Lerp, duration);
         }
 
-        internal static TweenerCore<T1, T2, P> Make<T1, T2, P>(object target, DOGetter<T1> getter, DOSetter<T1> setter, Func<T2> read, T2 endValue, Func<T2, T2, float, T1> lerp, float duration) where P : struct, IPlugOptions {
+        internal static TweenerCore<T1, T2, P> Make<T1, T2, P>(object target, DOSetter<T1> setter, Func<T2> read, T2 endValue, Func<T2, T2, float, T1> lerp, float duration) where P : struct, IPlugOptions {
             var t = new TweenerCore<T1, T2, P> { setter = setter, read = read, lerp = lerp, endValue = endValue };
             return Add(t, target, duration);
         }

@@ -10,20 +10,20 @@ using UnityEngine.UI;
 
 namespace DG.Tweening {
     public static class ShortcutExtensions {
-        static TweenerCore<Vector3, Vector3, VectorOptions> V3(Transform target, DOGetter<Vector3> getter, DOSetter<Vector3> setter, Vector3 endValue, float duration) {
-            return DOTween.Make<Vector3, Vector3, VectorOptions>(target, getter, setter, () => getter(), endValue, DOTween.Lerp, duration);
+        static TweenerCore<Vector3, Vector3, VectorOptions> V3(Transform target, Func<Vector3> getter, DOSetter<Vector3> setter, Vector3 endValue, float duration) {
+            return DOTween.Make<Vector3, Vector3, VectorOptions>(target, setter, getter, endValue, DOTween.Lerp, duration);
         }
 
-        static TweenerCore<Color, Color, ColorOptions> Alpha(object target, DOGetter<Color> getter, DOSetter<Color> setter, float endValue, float duration) {
+        static TweenerCore<Color, Color, ColorOptions> Alpha(object target, Func<Color> getter, DOSetter<Color> setter, float endValue, float duration) {
             Color end = getter();
             end.a = endValue;
             DOSetter<Color> alphaOnly = c => { Color now = getter(); now.a = c.a; setter(now); };
-            return DOTween.Make<Color, Color, ColorOptions>(target, getter, alphaOnly, () => getter(), end, DOTween.Lerp, duration);
+            return DOTween.Make<Color, Color, ColorOptions>(target, alphaOnly, getter, end, DOTween.Lerp, duration);
         }
 
         // Rotations move Euler angles the shortest way round on each axis (RotateMode.Fast).
-        static TweenerCore<Quaternion, Vector3, QuaternionOptions> Rotate(Transform target, DOGetter<Quaternion> getter, DOSetter<Quaternion> setter, Func<Vector3> euler, Vector3 endValue, float duration, RotateMode mode) {
-            return DOTween.Make<Quaternion, Vector3, QuaternionOptions>(target, getter, setter, euler, endValue, (a, b, t) => {
+        static TweenerCore<Quaternion, Vector3, QuaternionOptions> Rotate(Transform target, DOSetter<Quaternion> setter, Func<Vector3> euler, Vector3 endValue, float duration, RotateMode mode) {
+            return DOTween.Make<Quaternion, Vector3, QuaternionOptions>(target, setter, euler, endValue, (a, b, t) => {
                 if (t >= 1) return Quaternion.Euler(b);
                 return Quaternion.Euler(new Vector3(Angle(a.x, b.x, t), Angle(a.y, b.y, t), Angle(a.z, b.z, t)));
             }, duration);
@@ -37,19 +37,11 @@ namespace DG.Tweening {
         }
 
         public static TweenerCore<float, float, FloatOptions> DOFade(this CanvasGroup target, float endValue, float duration) {
-            return DOTween.Make<float, float, FloatOptions>(target, () => target.alpha, x => target.alpha = x, () => target.alpha, endValue, DOTween.Lerp, duration);
+            return DOTween.Make<float, float, FloatOptions>(target, x => target.alpha = x, () => target.alpha, endValue, DOTween.Lerp, duration);
         }
 
         public static TweenerCore<Color, Color, ColorOptions> DOFade(this Graphic target, float endValue, float duration) {
             return Alpha(target, () => target.color, c => target.color = c, endValue, duration);
-        }
-
-        public static TweenerCore<Color, Color, ColorOptions> DOFade(this Text target, float endValue, float duration) {
-            return DOFade((Graphic)target, endValue, duration);
-        }
-
-        public static TweenerCore<Color, Color, ColorOptions> DOFade(this Image target, float endValue, float duration) {
-            return DOFade((Graphic)target, endValue, duration);
         }
 
         public static TweenerCore<Color, Color, ColorOptions> DOFade(this SpriteRenderer target, float endValue, float duration) {
@@ -57,17 +49,16 @@ namespace DG.Tweening {
         }
 
         public static Tweener DOBlendableColor(this Graphic target, Color endValue, float duration) {
-            return DOTween.Make<Color, Color, ColorOptions>(target, () => target.color, c => target.color = c, () => target.color, endValue, DOTween.Lerp, duration);
+            return DOTween.Make<Color, Color, ColorOptions>(target, c => target.color = c, () => target.color, endValue, DOTween.Lerp, duration);
         }
 
         public static TweenerCore<float, float, FloatOptions> DOFillAmount(this Image target, float endValue, float duration) {
-            return DOTween.Make<float, float, FloatOptions>(target, () => target.fillAmount, x => target.fillAmount = x, () => target.fillAmount, endValue, DOTween.Lerp, duration);
+            return DOTween.Make<float, float, FloatOptions>(target, x => target.fillAmount = x, () => target.fillAmount, endValue, DOTween.Lerp, duration);
         }
 
         public static TweenerCore<Vector2, Vector2, VectorOptions> DOAnchorPosY(this RectTransform target, float endValue, float duration, bool snapping = false) {
-            DOGetter<Vector2> getter = () => target.anchoredPosition;
             DOSetter<Vector2> setter = v => { Vector2 p = target.anchoredPosition; p.y = v.y; target.anchoredPosition = p; };
-            return DOTween.Make<Vector2, Vector2, VectorOptions>(target, getter, setter, () => getter(), new Vector2(0, endValue), DOTween.Lerp, duration);
+            return DOTween.Make<Vector2, Vector2, VectorOptions>(target, setter, () => target.anchoredPosition, new Vector2(0, endValue), DOTween.Lerp, duration);
         }
 
         public static TweenerCore<Vector3, Vector3, VectorOptions> DOMove(this Transform target, Vector3 endValue, float duration, bool snapping = false) {
@@ -103,15 +94,15 @@ namespace DG.Tweening {
         }
 
         public static TweenerCore<Quaternion, Vector3, QuaternionOptions> DORotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast) {
-            return Rotate(target, () => target.rotation, q => target.rotation = q, () => target.eulerAngles, endValue, duration, mode);
+            return Rotate(target, q => target.rotation = q, () => target.eulerAngles, endValue, duration, mode);
         }
 
         public static TweenerCore<Quaternion, Vector3, QuaternionOptions> DOLocalRotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast) {
-            return Rotate(target, () => target.localRotation, q => target.localRotation = q, () => target.localEulerAngles, endValue, duration, mode);
+            return Rotate(target, q => target.localRotation = q, () => target.localEulerAngles, endValue, duration, mode);
         }
 
         public static TweenerCore<Quaternion, Quaternion, NoOptions> DORotateQuaternion(this Transform target, Quaternion endValue, float duration) {
-            return DOTween.Make<Quaternion, Quaternion, NoOptions>(target, () => target.rotation, q => target.rotation = q, () => target.rotation, endValue,
+            return DOTween.Make<Quaternion, Quaternion, NoOptions>(target, q => target.rotation = q, () => target.rotation, endValue,
                 (a, b, t) => t >= 1 ? b : Quaternion.Lerp(a, b, t), duration);
         }
     }

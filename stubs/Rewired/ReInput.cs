@@ -125,7 +125,6 @@ namespace Rewired {
                     lines.Add(m.controllerType + "\t" + mappingHelper.GetAction(m.actionId).name + "\t"
                         + (m.axisContribution == Pole.Positive ? "+" : "-") + "\t" + m.elementIdentifierName);
                 }
-                Directory.CreateDirectory(Application.persistentDataPath);
                 File.WriteAllLines(Path.Combine(Application.persistentDataPath, "controller-map.txt"), lines);
                 Debug.Log("controller map saved");
             }

@@ -50,13 +50,17 @@ namespace UnityEngine
         }
 
         // One rendered frame, in which each active camera sends OnWillRenderObject to
-        // the objects of the enabled renderers on active objects. Engine.Step calls it each frame.
+        // the objects of the enabled renderers on active objects. Engine.Step calls it each frame;
+        // the objects without the method are left out once, not asked per camera.
         internal static void RenderFrame()
         {
-            foreach (Camera cam in Active()) {
+            List<Camera> cameras = Active();
+            if (cameras.Count == 0) return;
+            List<Renderer> receivers = Renderer.Visible().FindAll(r => Engine.Receives(r.gameObject, "OnWillRenderObject"));
+            foreach (Camera cam in cameras) {
                 current = cam;
                 try {
-                    foreach (Renderer r in Renderer.Visible())
+                    foreach (Renderer r in receivers)
                         r.gameObject.SendMessage("OnWillRenderObject", SendMessageOptions.DontRequireReceiver);
                 } finally {
                     current = null;

@@ -261,6 +261,13 @@ namespace UnityEngine {
             return any;
         }
 
+        // true when Send would call a method of the object
+        internal static bool Receives(GameObject go, string method) {
+            foreach (var c in go.components)
+                if (c is MonoBehaviour && !c.destroyed && FindMethod(c.GetType(), method, 1) != null) return true;
+            return false;
+        }
+
         // "[error] Type.Method: message (at first stack line)"
         internal static void Report(string where, Exception ex) {
             string at = "";

@@ -106,7 +106,7 @@ namespace UnityEngine {
             }
             return null;
         }
-        static bool PathMatches(Transform t, string path) {
+        internal static bool PathMatches(Transform t, string path) {
             var parts = path.Split('/');
             bool rooted = path.StartsWith("/");
             for (int i = parts.Length - 1; i >= 0; i--) {

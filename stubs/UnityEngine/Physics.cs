@@ -178,11 +178,6 @@ namespace UnityEngine
         }
 
         internal static Vector3 Abs(Vector3 v) { return new Vector3(Math.Abs(v.x), Math.Abs(v.y), Math.Abs(v.z)); }
-
-        internal static Vector3 Cross(Vector3 a, Vector3 b)
-        {
-            return new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
-        }
     }
 
     public class Collider : Component
@@ -319,7 +314,7 @@ namespace UnityEngine
         public void AddForceAtPosition(Vector3 force, Vector3 position, ForceMode mode = ForceMode.Force)
         {
             AddForce(force, mode);
-            AddTorque(Physics.Cross(position - transform.position, force), mode);
+            AddTorque(Vector3.Cross(position - transform.position, force), mode);
         }
 
         // Pushes away from the explosion (moved down by upwardsModifier), fading to 0 at the radius.

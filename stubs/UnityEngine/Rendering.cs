@@ -118,14 +118,9 @@ namespace UnityEngine
             float x = u * width - 0.5f, y = v * height - 0.5f;
             int x0 = (int)Math.Floor(x), y0 = (int)Math.Floor(y);
             float fx = x - x0, fy = y - y0;
-            Color a = Mix(GetPixel(x0, y0), GetPixel(x0 + 1, y0), fx);
-            Color b = Mix(GetPixel(x0, y0 + 1), GetPixel(x0 + 1, y0 + 1), fx);
-            return Mix(a, b, fy);
-        }
-
-        static Color Mix(Color a, Color b, float t)
-        {
-            return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
+            Color a = Color.LerpUnclamped(GetPixel(x0, y0), GetPixel(x0 + 1, y0), fx);
+            Color b = Color.LerpUnclamped(GetPixel(x0, y0 + 1), GetPixel(x0 + 1, y0 + 1), fx);
+            return Color.LerpUnclamped(a, b, fy);
         }
     }
 

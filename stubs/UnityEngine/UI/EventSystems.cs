@@ -44,8 +44,7 @@ namespace UnityEngine.EventSystems
             List<T> handlers = new List<T>();
             foreach (Component c in target.GetComponents<Component>()) {
                 if (!(c is T)) continue;
-                Behaviour b = c as Behaviour;
-                if (b != null && !(b.enabled && b.gameObject.activeInHierarchy)) continue;
+                if (c is Behaviour b && !b.isActiveAndEnabled) continue;
                 handlers.Add((T)(object)c);
             }
             foreach (T h in handlers)
