@@ -202,6 +202,8 @@ public class BountyBoard : MainMenuScreen
 		{
 			SpawnButton(i);
 		}
+
+		SaveLoadManager.SaveGame(playerStats);
 	}
 
 	public void ShuffleMissions()

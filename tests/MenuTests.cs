@@ -8,14 +8,13 @@ public class MenuTests
 {
     const string ToMainMenu = "wait 2\npress Menu Submit\nwait 1.5";
 
-    // A save as the game writes it after some runs: scrap, (findParts) the priced parts found by
-    // level-ups and the board's missions, through the scene's own PlayerSaveData and SaveLoadManager.
-    static PlayerSaveData GiveSave(int scrap, bool findParts, params string[] missions)
+    // A save as the game writes it after some runs: scrap and (findParts) the priced parts found
+    // by level-ups, through the scene's own PlayerSaveData and SaveLoadManager.
+    static PlayerSaveData GiveSave(int scrap, bool findParts)
     {
         PlayerSaveData stats = Object.FindObjectOfType<PlayerSaveData>();
         SaveLoadManager.LoadGame(stats);
         stats.scrap = scrap;
-        stats.missionNames.AddRange(missions);
         if (findParts) SaveLoadManager.FindAllShips(stats);
         else SaveLoadManager.SaveGame(stats);
         return stats;
@@ -75,20 +74,34 @@ public class MenuTests
     }
 
     [Fact]
-    public void BountyBoardKeepsSavedMissionsAndShowsTheSelectedOne()
+    public void BountyBoardKeepsItsMissionsToTheNextStartAndShowsTheSelectedOne()
     {
-        using (var s = new Session()) {
-            s.Run("wait 2");
-            PlayerSaveData stats = GiveSave(0, false, "CrystalHardCheckpoint", "AlienEasyCheckpoint");
-            SaveLoadManager.saveFile.highScores.Add(new SaveLoadManager.HighScore { missionName = "CrystalHardCheckpoint", score = 4321 });
-            SaveLoadManager.SaveGame(stats);
-            string output = s.Run("press Menu Submit\nwait 1.5\nclick Play\nwait 2\nselect Bounty 1\nscreen");
-            Assert.Equal(new[] { "CrystalHardCheckpoint", "AlienEasyCheckpoint" }, Missions().Take(2));
-            Assert.Equal(6, Missions().Distinct().Count());
-            Assert.Contains("Bounty 1/Text: CRYSTAL CAVES | - CHECKPOINTS - | HARD", output);
-            Assert.Contains("Description/Mission Text: MISSION: ", output);
-            Assert.Matches("Reward Text: REWARD: [1-9][0-9]* SCRAP", output);
-            Assert.Contains("Score Text: HIGH SCORE: 4321", output);
+        using (var first = new Session(seed: 1)) {
+            first.Run("wait 2");
+            GiveSave(99, false);
+            first.Run("press Menu Submit\nwait 1.5\nclick Play\nwait 2");
+            string[] board = Missions();
+            Assert.Equal(6, board.Distinct().Count());
+            string[] shuffled;
+            using (var second = new Session(seed: 2, dataDir: first.DataDir)) {
+                second.Run(ToMainMenu + "\nclick Play\nwait 2");
+                Assert.Equal(board, Missions());
+                Mission mission = Object.FindObjectOfType<BountyBoard>().buttons[0].mission;
+                SaveLoadManager.saveFile.highScores.Add(new SaveLoadManager.HighScore { missionName = mission.name, score = 4321 });
+                string output = second.Run("select Bounty 1\nscreen");
+                Assert.Contains("Bounty 1/Text: " + mission.levelName.ToUpper() + " | - " + mission.missionName.ToUpper() + " - |", output);
+                Assert.Contains("Description/Mission Text: MISSION: " + mission.missionDescription.ToUpper(), output);
+                Assert.Matches("Reward Text: REWARD: [1-9][0-9]* SCRAP", output);
+                Assert.Contains("Score Text: HIGH SCORE: 4321", output);
+
+                second.Run("select Shuffle\nclick Shuffle\nwait 1.5");
+                shuffled = Missions();
+                Assert.NotEqual(board, shuffled);
+            }
+            using (var third = new Session(seed: 3, dataDir: first.DataDir)) {
+                third.Run(ToMainMenu + "\nclick Play\nwait 2");
+                Assert.Equal(shuffled, Missions());
+            }
         }
     }
 
