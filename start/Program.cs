@@ -9,6 +9,7 @@ using System.Linq;
 using System.Reflection;
 using System.Text;
 using Rewired;
+using Rewired.UI.ControlMapper;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -142,11 +143,12 @@ public static class Host
                     break;
                 }
                 case "key":
-                    Input.SetKey(rest.ToLowerInvariant(), true);
+                    Key(rest, true);
                     Engine.Step();
-                    Input.SetKey(rest.ToLowerInvariant(), false);
+                    Key(rest, false);
                     Engine.Step();
                     break;
+                case "bind": Bind(rest); break;
                 case "device":
                     if (rest == "keyboard") ReInput.SetLastActiveController(ControllerType.Keyboard);
                     else if (rest == "joystick") ReInput.SetLastActiveController(ControllerType.Joystick);
@@ -173,12 +175,36 @@ public static class Host
         Engine.Step();
     }
 
-    // The input module reads "Menu Submit" too: it submits the selected UI object (before the
-    // scripts' Update of that frame).
     static void ButtonDown(string action)
     {
         ReInput.players.GetPlayer(0).SetButton(action, true);
-        if (action == "Menu Submit" && EventSystem.current != null) EventSystem.current.Submit();
+        Submit();
+    }
+
+    // A keyboard key reaches the legacy Input (the debug keys) and Rewired, whose actions bound to
+    // it move as their buttons would.
+    static void Key(string name, bool down)
+    {
+        Input.SetKey(name.ToLowerInvariant(), down);
+        ReInput.SetKey(name, down);
+        if (down) Submit();
+    }
+
+    // The input module reads "Menu Submit" too: when it goes down it submits the selected UI
+    // object (before the scripts' Update of that frame).
+    static void Submit()
+    {
+        if (ReInput.players.GetPlayer(0).GetButtonDown("Menu Submit") && EventSystem.current != null) EventSystem.current.Submit();
+    }
+
+    // "Menu Submit Space": the open remapping menu gives the action that key.
+    static void Bind(string rest)
+    {
+        int last = rest.LastIndexOf(' ');
+        ControlMapper mapper = UnityEngine.Object.FindObjectOfType<ControlMapper>();
+        string refused = last < 0 ? "expected ACTION KEY" : mapper == null ? "the remapping menu is not open"
+            : mapper.BindKey(rest.Substring(0, last).Trim(), rest.Substring(last + 1));
+        if (refused != null) Engine.Print("! " + refused);
     }
 
     static float Number(string s)

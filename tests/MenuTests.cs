@@ -265,7 +265,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void ControlsShowTheDevicesPanelSlideAndSaveTheRemapping()
+    public void ControlsShowTheDevicesPanelSlideAndKeepTheRemappingToTheNextStart()
     {
         using (var s = new Session()) {
             string output = s.Run(ToMainMenu + "\ndevice joystick\nclick Controls\nwait 2");
@@ -277,8 +277,12 @@ public class MenuTests
             Assert.Equal(0f, X("Keyboard Instructions"));
 
             Assert.Contains("RemapMenu/Title: REMAP CONTROLS", s.Run("click Remap\nwait 2\nscreen"));
-            Assert.Contains("[log] controller map saved", s.Run("click Back\nwait 2"));
-            Assert.Contains("Joystick\tMenu Right\t+\tR1", File.ReadAllText(Path.Combine(s.DataDir, "controller-map.txt")));
+            s.Run("bind Menu Submit Space\nclick Back\nwait 2");
+            using (var next = new Session(dataDir: s.DataDir)) {
+                Assert.Contains("LogoMenu/Submit Prompt/KeyboardPrompt/Key: Space", next.Run("wait 2\nscreen"));
+                Assert.DoesNotContain("MainMenu/Play", next.Run("key Return\nwait 1.5\nscreen"));
+                Assert.Contains("MainMenu/Play/Text: PLAY", next.Run("key Space\nwait 1.5\nscreen"));
+            }
         }
     }
 

@@ -1,7 +1,7 @@
 // Stand-in for Rewired's controllers, actions and element maps: a keyboard, a mouse and one
 // DualShock 4 joystick (fixed hardware type Guid) whose light extension records and prints the
-// colour set on it ("[light] R G B"); plus the ControlMapper remapping menu, which only prints
-// that it was opened ("[controls] remap open").
+// colour set on it ("[light] R G B"); plus the ControlMapper remapping menu, which prints that it
+// was opened ("[controls] remap open") and, while it is shown, gives a keyboard action a new key.
 using System;
 using System.Globalization;
 using Rewired.ControllerExtensions;
@@ -122,6 +122,18 @@ namespace Rewired.UI.ControlMapper {
     public class ControlMapper : MonoBehaviour {
         public void Open() {
             Engine.Print("[controls] remap open");
+        }
+
+        /// <summary>Hook for the start: while the menu is shown, the action's keyboard key (the
+        /// positive one of an axis) becomes the named key at once; returns why not, or null.</summary>
+        public string BindKey(string actionName, string keyName) {
+            if (!isActiveAndEnabled) return "the remapping menu is not open";
+            InputAction action = ReInput.mapping.GetAction(actionName);
+            if (action == null) return "no action named " + actionName;
+            if (!Enum.TryParse(keyName, true, out KeyCode key) || !Enum.IsDefined(key) || key == KeyCode.None) return "no key named " + keyName;
+            ReInput.mapping.BindKey(action, key);
+            Engine.Print("[controls] " + action.name + " bound to " + key);
+            return null;
         }
     }
 }

@@ -1,6 +1,7 @@
 // Stand-in for Rewired's Player: buttons and axes by action name, set by the start through
-// SetButton/SetAxis; a button is down in the frame it becomes held and up in the frame it is
-// released, and moves the axes that share its keyboard key. Its controllers give the keyboard,
+// SetButton/SetAxis, or by the keyboard keys held (ReInput.SetKey) through the mapping; a button
+// is down in the frame it becomes held and up in the frame it is released, and moves the axes that
+// share its keyboard key. Its controllers give the keyboard,
 // the connected joysticks, the last active controller and the element maps of the default mapping.
 using System.Collections.Generic;
 
@@ -41,14 +42,16 @@ namespace Rewired {
             return SharedKeys(actionName);
         }
 
-        // A held button moves every axis bound to the same keyboard key, as one key press would
-        // (Menu Left gives Horizontal Menu -1).
+        // A held keyboard key moves every action bound to it; a held button moves every axis bound
+        // to the same keyboard key, as one key press would (Menu Left gives Horizontal Menu -1).
         float SharedKeys(string actionName) {
             InputAction action = ReInput.mapping.GetAction(actionName);
-            if (action == null || action.type != InputActionType.Axis) return 0f;
+            if (action == null) return 0f;
             float value = 0f;
             foreach (ActionElementMap key in ReInput.mapping.maps) {
                 if (key.actionId != action.id || key.controllerType != ControllerType.Keyboard) continue;
+                if (ReInput.keysHeld.Contains(key.keyCode)) value += key.axisContribution == Pole.Positive ? 1f : -1f;
+                if (action.type != InputActionType.Axis) continue;
                 foreach (ActionElementMap other in ReInput.mapping.maps) {
                     InputAction button = ReInput.mapping.GetAction(other.actionId);
                     if (other.controllerType == ControllerType.Keyboard && other.keyCode == key.keyCode && button.type == InputActionType.Button
@@ -65,6 +68,7 @@ namespace Rewired {
             previous.Clear();
             foreach (string a in held.Keys) if (Active(a)) previous.Add(a);
             foreach (string a in axes.Keys) if (Active(a)) previous.Add(a);
+            foreach (InputAction a in ReInput.mapping.actions) if (Active(a.name)) previous.Add(a.name);
         }
 
         public sealed class ControllerHelper {

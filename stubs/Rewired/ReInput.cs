@@ -1,7 +1,8 @@
 // Stand-in for Rewired's ReInput: players 0..3 made on first use, the action list and the
 // default keyboard and DualShock 4 mapping of every action the game reads, the last active
-// controller (set by the start), and a user data store that saves the mapping to
-// "controller-map.txt" in Application.persistentDataPath.
+// controller and the keyboard keys held (set by the start), and a user data store that saves the
+// mapping to "controller-map.txt" in Application.persistentDataPath and loads it from there when
+// the input system starts (the mapping's first use after a reset).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -19,6 +20,7 @@ namespace Rewired {
         internal static Mouse mouse;
         internal static Joystick joystick;
         internal static Controller lastActive;
+        internal static readonly HashSet<KeyCode> keysHeld = new HashSet<KeyCode>();
 
         static ReInput() {
             Reset();
@@ -39,6 +41,13 @@ namespace Rewired {
             else lastActive = null;
         }
 
+        /// <summary>Hook for the start: a keyboard key by its KeyCode name held down or released;
+        /// a name KeyCode lacks is ignored.</summary>
+        public static void SetKey(string keyName, bool held) {
+            if (!Enum.TryParse(keyName, true, out KeyCode key) || key == KeyCode.None) return;
+            if (held) keysHeld.Add(key); else keysHeld.Remove(key);
+        }
+
         /// <summary>End of frame: this frame's buttons become the previous state.</summary>
         internal static void EndFrame() {
             foreach (Player p in playerHelper.created) {
@@ -46,9 +55,12 @@ namespace Rewired {
             }
         }
 
-        /// <summary>Forgets the players and their input, and makes the keyboard last active.</summary>
+        /// <summary>Forgets the players, their input and the mapping in use, and makes the keyboard
+        /// last active.</summary>
         internal static void Reset() {
             Array.Clear(playerHelper.created, 0, PlayerCount);
+            keysHeld.Clear();
+            mappingHelper.current = null;
             keyboard = new Keyboard();
             mouse = new Mouse();
             joystick = new Joystick();
@@ -67,7 +79,13 @@ namespace Rewired {
 
         public sealed class MappingHelper {
             internal readonly List<InputAction> actions = new List<InputAction>();
-            internal readonly List<ActionElementMap> maps = new List<ActionElementMap>();
+            readonly List<ActionElementMap> defaults = new List<ActionElementMap>();
+            internal List<ActionElementMap> current;
+
+            // The mapping in use: the one the user data store saved, else the default one.
+            internal List<ActionElementMap> maps {
+                get { return current ??= UserDataStore.Load() ?? new List<ActionElementMap>(defaults); }
+            }
 
             internal MappingHelper() {
                 // name, descriptive name, axis, keyboard key (+, -), DualShock 4 element (+, -)
@@ -102,10 +120,17 @@ namespace Rewired {
             void Define(string name, string descriptiveName, bool axis, string keyPositive, string keyNegative, int padPositive, int padNegative) {
                 int id = actions.Count;
                 actions.Add(new InputAction(id, name, descriptiveName, axis ? InputActionType.Axis : InputActionType.Button));
-                if (keyPositive != null) maps.Add(ActionElementMap.Key(id, keyPositive, Pole.Positive));
-                if (keyNegative != null) maps.Add(ActionElementMap.Key(id, keyNegative, Pole.Negative));
-                if (padPositive >= 0) maps.Add(ActionElementMap.Pad(id, padPositive, Pole.Positive));
-                if (padNegative >= 0) maps.Add(ActionElementMap.Pad(id, padNegative, Pole.Negative));
+                if (keyPositive != null) defaults.Add(ActionElementMap.Key(id, keyPositive, Pole.Positive));
+                if (keyNegative != null) defaults.Add(ActionElementMap.Key(id, keyNegative, Pole.Negative));
+                if (padPositive >= 0) defaults.Add(ActionElementMap.Pad(id, padPositive, Pole.Positive));
+                if (padNegative >= 0) defaults.Add(ActionElementMap.Pad(id, padNegative, Pole.Negative));
+            }
+
+            // A keyboard action's key (the positive one of an axis) becomes this key.
+            internal void BindKey(InputAction action, KeyCode key) {
+                ActionElementMap map = ActionElementMap.Key(action.id, key.ToString(), Pole.Positive);
+                int i = maps.FindIndex(m => m.actionId == action.id && m.controllerType == ControllerType.Keyboard && m.axisContribution == Pole.Positive);
+                if (i >= 0) maps[i] = map; else maps.Add(map);
             }
 
             public InputAction GetAction(string actionName) {
@@ -119,13 +144,31 @@ namespace Rewired {
 
         /// <summary>Saves the mapping as lines "Controller\tAction\t+|-\tElement".</summary>
         sealed class UserDataStore : IUserDataStore {
+            static string FilePath { get { return Path.Combine(Application.persistentDataPath, "controller-map.txt"); } }
+
+            // The saved mapping, or null when none is saved; lines naming no action are skipped.
+            internal static List<ActionElementMap> Load() {
+                if (!File.Exists(FilePath)) return null;
+                var loaded = new List<ActionElementMap>();
+                foreach (string line in File.ReadAllLines(FilePath)) {
+                    string[] p = line.Split('\t');
+                    InputAction action = p.Length == 4 ? mappingHelper.GetAction(p[1]) : null;
+                    if (action == null) continue;
+                    Pole pole = p[2] == "-" ? Pole.Negative : Pole.Positive;
+                    if (p[0] == ControllerType.Keyboard.ToString()) loaded.Add(ActionElementMap.Key(action.id, p[3], pole));
+                    else if (p[0] == ControllerType.Joystick.ToString() && Array.IndexOf(Joystick.DualShock4Elements, p[3]) >= 0)
+                        loaded.Add(ActionElementMap.Pad(action.id, Array.IndexOf(Joystick.DualShock4Elements, p[3]), pole));
+                }
+                return loaded;
+            }
+
             public void Save() {
                 var lines = new List<string>();
                 foreach (ActionElementMap m in mappingHelper.maps) {
                     lines.Add(m.controllerType + "\t" + mappingHelper.GetAction(m.actionId).name + "\t"
                         + (m.axisContribution == Pole.Positive ? "+" : "-") + "\t" + m.elementIdentifierName);
                 }
-                File.WriteAllLines(Path.Combine(Application.persistentDataPath, "controller-map.txt"), lines);
+                File.WriteAllLines(FilePath, lines);
                 Debug.Log("controller map saved");
             }
         }
