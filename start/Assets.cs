@@ -104,8 +104,14 @@ public static class Assets
 
     static Sprite Glyph(string name)
     {
+        return Blank("DS4 " + name);
+    }
+
+    /// <summary>A blank placeholder sprite, for art a scene would hold.</summary>
+    public static Sprite Blank(string name)
+    {
         Sprite s = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), new Vector2(0.5f, 0.5f));
-        s.name = "DS4 " + name;
+        s.name = name;
         return s;
     }
 

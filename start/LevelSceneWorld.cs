@@ -80,6 +80,9 @@ public static partial class LevelScenes
         AlienCubeScript a = o.gameObject.AddComponent<AlienCubeScript>();
         a.floatAmount = 0.05f;
         a.orbitDistance = 8;
+        // Up and back down over the timer's cycle, as the inspector's curves would be, so a cube
+        // bobs in place and the small cubes circle it.
+        a.floatYCurve = a.orbitPosCurve = new AnimationCurve(new Keyframe(0, 0), new Keyframe(0.25f, 1), new Keyframe(0.5f, 0), new Keyframe(0.75f, -1), new Keyframe(1, 0));
         for (int i = 1; i <= 4; i++) Make.Obj("Cube" + i, o.transform).AddComponent<MeshRenderer>();
         return o;
     }
@@ -285,7 +288,10 @@ public static partial class LevelScenes
         ColourRandomiser cr = go.AddComponent<ColourRandomiser>();
         cr.difficultyCurve = difficulty;
         cr.hueChangeAmount = 0.05f;
-        System.Random r = new System.Random(name.GetHashCode() & 0xffff);
+        // Seeded from the name's characters, the same in every process.
+        int seed = 0;
+        foreach (char ch in name) seed = seed * 31 + ch;
+        System.Random r = new System.Random(seed & 0xffff);
         // Each coordinate is at least 22 from the middle, so the lanes along the axes stay clear
         // however ChunkManager turns the copy.
         Func<float> c = () => (r.Next(2) == 0 ? -1 : 1) * (22 + r.Next(40));

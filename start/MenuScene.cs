@@ -212,7 +212,8 @@ public static class MenuScene
         foreach (string stat in new[] { "Speed", "Turn", "Roll" }) {
             Make.Label(stat + " Label", t, stat.ToUpper());
             GameObject bar = Make.Obj(stat + " Bar", t);
-            for (int i = 0; i < 16; i++) Make.Img("Icon", bar.transform);
+            Sprite icon = Assets.Blank(stat + " Icon");
+            for (int i = 0; i < 16; i++) Make.Img("Icon", bar.transform).sprite = icon;
             ss.statBars.Add(bar);
         }
         ss.priceText = Make.Label("Price Text", t, "");

@@ -254,8 +254,8 @@ public static class Host
     }
 
     // Prints every visible Text as "path: text" (line breaks shown as " | "), every visible Toggle
-    // as "path: [x]" or "[ ]" and Image with a sprite as "path: [sprite NAME]", the OnGUI labels
-    // as "gui: text", then the selection.
+    // as "path: [x]" or "[ ]", Image with a sprite as "path: [sprite NAME]" and Image filled below
+    // 1 as "path: [fill N.NN]", the OnGUI labels as "gui: text", then the selection.
     static void Screen()
     {
         foreach (GameObject go in AllActive()) {
@@ -263,8 +263,10 @@ public static class Host
             if (tog != null && tog.enabled && !Hidden(go.transform))
                 Engine.Print(PathOf(go.transform) + ": " + (tog.isOn ? "[x]" : "[ ]"));
             Image img = go.GetComponent<Image>();
-            if (img != null && img.enabled && img.sprite != null && img.color.a > 0f && !Hidden(go.transform))
-                Engine.Print(PathOf(go.transform) + ": [sprite " + img.sprite.name + "]");
+            if (img != null && img.enabled && img.color.a > 0f && !Hidden(go.transform)) {
+                if (img.sprite != null) Engine.Print(PathOf(go.transform) + ": [sprite " + img.sprite.name + "]");
+                if (img.fillAmount < 1f) Engine.Print(PathOf(go.transform) + ": [fill " + img.fillAmount.ToString("0.00", CultureInfo.InvariantCulture) + "]");
+            }
             Text t = go.GetComponent<Text>();
             if (t == null || !t.enabled || string.IsNullOrEmpty(t.text) || t.color.a <= 0f || Hidden(go.transform)) continue;
             Engine.Print(PathOf(go.transform) + ": " + t.text.Replace("\r", "").Replace("\n", " | "));

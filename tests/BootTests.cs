@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -30,6 +31,12 @@ public class BootTests
             string output = s.Run("wait 2");
             Assert.Contains("volume 0.40", output);
             Assert.Contains("[scene] MenuScene", output);
+            // The menu music plays at that volume.
+            Assert.Contains("[music] start event:/Music/Menu", output);
+            Assert.EndsWith("volume 0.40", output.Split('\n').Last(l => l.Contains("[music] bus")));
+            FMOD.Studio.PLAYBACK_STATE state;
+            ApplicationManager.currentEvent.getPlaybackState(out state);
+            Assert.Equal(FMOD.Studio.PLAYBACK_STATE.PLAYING, state);
             Assert.Equal(1, QualitySettings.GetQualityLevel());
             Assert.Equal(1, PlayerPrefs.GetInt("Menu Override"));
         }

@@ -25,6 +25,12 @@ public class MenuTests
         return Object.FindObjectOfType<BountyBoard>().buttons.Select(b => b.mission.name).ToArray();
     }
 
+    // The icons a stat bar shows on the screen.
+    static int Icons(string screen, string stat)
+    {
+        return screen.Split('\n').Count(l => l.EndsWith(stat + " Bar/Icon: [sprite " + stat + " Icon]"));
+    }
+
     static float X(string name)
     {
         return GameObject.Find(name).transform.localPosition.x;
@@ -144,13 +150,12 @@ public class MenuTests
         using (var s = new Session("MenuScene")) {
             s.Run("wait 0.5");
             GiveSave(0, true);
-            s.Run("click Bounty 1\nwait 3");
-            Transform speed = GameObject.Find("Speed Bar").transform;
-            Assert.Equal(7, Enumerable.Range(0, 16).Count(i => speed.GetChild(i).gameObject.activeSelf));
+            Assert.Equal(7, Icons(s.Run("click Bounty 1\nwait 3\nscreen"), "Speed"));
             string output = s.Run("axis Horizontal Menu 1\npress Menu Right\nscreen");
             Assert.Contains("Engine Name: Twin Thrusters", output);
             Assert.Contains("Price Text: TOTAL COST: | 150 SCRAP", output);
-            Assert.Equal(9, Enumerable.Range(0, 16).Count(i => speed.GetChild(i).gameObject.activeSelf));
+            Assert.Equal(9, Icons(output, "Speed"));
+            Assert.Equal(6, Icons(output, "Turn"));
             output = s.Run("select Wings\npress Menu Right\nselect Ship\naxis Horizontal Menu -1\npress Menu Left\nscreen");
             Assert.Contains("Wing Name: Delta Wings", output);
             Assert.Contains("Ship Name: Interceptor", output);
@@ -299,24 +304,6 @@ public class MenuTests
             string output = s.Run("device joystick\nwait 0.1\nscreen");
             Assert.Contains("LogoMenu/Submit Prompt/ControllerPrompt: [sprite DS4 Cross]", output);
             Assert.DoesNotContain("KeyboardPrompt", output);
-        }
-    }
-
-    [Fact]
-    public void MenuMusicPlaysAtTheOptionsVolume()
-    {
-        using (var s = new Session(beforeBoot: () => {
-            SaveLoadManager.optionsFile = new OptionSave();
-            SaveLoadManager.optionsFile.MasterVolume = 0.8f;
-            SaveLoadManager.optionsFile.MusicVolume = 0.9f;
-            SaveLoadManager.SaveOptions();
-        })) {
-            string output = s.Run("wait 2");
-            Assert.Contains("[music] start event:/Music/Menu", output);
-            Assert.EndsWith("volume 0.72", output.Split('\n').Last(l => l.Contains("[music] bus")));
-            FMOD.Studio.PLAYBACK_STATE state;
-            ApplicationManager.currentEvent.getPlaybackState(out state);
-            Assert.Equal(FMOD.Studio.PLAYBACK_STATE.PLAYING, state);
         }
     }
 

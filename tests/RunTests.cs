@@ -96,7 +96,9 @@ public class RunTests
             Assert.Contains("fuel 394 score 223.8", output);
             Assert.Contains("SurviveTimer: 119 Seconds Left", output);
             Assert.Contains("HUD/Score: 223", output);
-            Assert.Equal(394f / 400f, Ship.uiCanvas.fuelBar.fillAmount, 3);
+            // The HUD's fuel bar empties as the tank drains.
+            Assert.Equal(new[] { "HUDCanvas/HUD/FuelContainer/FuelBar: [fill 1.00]", "HUDCanvas/HUD/FuelContainer/FuelBar: [fill 0.99]" },
+                output.Split('\n').Where(l => l.Contains("FuelBar")));
             SaveLoadManager.optionsFile.invertY = false;
             output = s.Run("axis Vertical Movement 1\nwait 0.5\naxis Vertical Movement 0\nwait 0.1\nwhere 0\nscreen");
             Assert.Contains("heading (0, 0, 1)", output);
@@ -132,6 +134,7 @@ public class RunTests
             Assert.Contains("ShieldPickupText(Clone): SHIELD", output);
             Assert.Contains("MultiplierPickupText(Clone): MULTIPLIER", output);
             Assert.Contains("HUD/Score: 182 2x", output);
+            Assert.True(output.IndexOf("HUD/MultiplierTimer: [fill 0.98]") < output.IndexOf("HUD/MultiplierTimer: [fill 0.88]"));
             Assert.Contains("ScrapPickupText(Clone): +10 SCRAP | +200 POINTS", output);
             Assert.Equal(10, Ship.playerStats.scrap);
             // Nothing to repair: points instead.

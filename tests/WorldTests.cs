@@ -106,8 +106,26 @@ public class WorldTests
             string output = s.Run("wait 2");
             var cubes = Object.FindObjectsOfType<AlienCubeScript>().Select(c => c.transform).ToList();
             Assert.NotEmpty(cubes);
-            Dictionary<Transform, Vector3> before = cubes.ToDictionary(c => c, c => c.position);
-            output += s.Run("wait 1.5");
+            // Over one orbit (6 s, one and a half bobs): the cube farthest ahead bobs along its own up
+            // axis and comes back past where it started, and its Cube1 circles it both ways. Positions
+            // are taken from the timer, a root that the floating origin moves with the cubes.
+            Transform ahead = cubes.OrderBy(c => Camera.main.WorldToScreenPoint(c.position).z).Last();
+            Transform timer = GameObject.FindGameObjectWithTag("Timer").transform;
+            Vector3 start = ahead.position - timer.position;
+            List<float> bob = new List<float>();
+            List<Vector3> orbit = new List<Vector3>();
+            for (int i = 0; i < 24; i++) {
+                output += s.Run("wait 0.25");
+                Vector3 moved = ahead.position - timer.position - start;
+                Assert.True(moved.magnitude < 0.01f || Vector3.Cross(moved.normalized, ahead.up).magnitude < 0.01f);
+                bob.Add(Vector3.Dot(moved, ahead.up));
+                orbit.Add(ahead.Find("Cube1").localPosition);
+            }
+            int far = bob.IndexOf(bob.OrderBy(Mathf.Abs).Last());
+            Assert.True(Mathf.Abs(bob[far]) > 1);
+            Assert.Contains(bob.Skip(far), b => (bob[far] > 0 ? b : -b) < 0.2f);
+            Assert.True(orbit.Max(p => p.y) > 1 && orbit.Min(p => p.y) < -1 && orbit.Max(p => p.z) > 1 && orbit.Min(p => p.z) < -1);
+
             // Lit in the spawner's colour: its brightness, the hue opposite the ship's within the threshold.
             Color colour = Object.FindObjectOfType<RandomSpawning>().storedColour;
             float opposite = (Hue(ApplicationManager.player.textureColour) + 0.5f) % 1;
@@ -116,19 +134,15 @@ public class WorldTests
                 Color lit = c.GetComponent<Light>().color;
                 Assert.Equal(colour.maxColorComponent, lit.maxColorComponent, 3);
                 Assert.True(HueGap(Hue(lit), opposite) <= 0.201f);
-                // Bobs along its own up axis.
-                Vector3 moved = c.position - before[c];
-                Assert.True(moved.magnitude > 0.1f && Vector3.Cross(moved.normalized, c.up).magnitude < 0.01f);
                 // Cubes 1 and 2 (and 3 and 4) orbit opposite each other, every cube in view in step.
                 if (Camera.main.WorldToScreenPoint(c.position).z < 20) continue;
                 Vector3 p1 = c.Find("Cube1").localPosition, p3 = c.Find("Cube3").localPosition;
-                Assert.True(p1.magnitude > 1);
                 Assert.Equal(-p1, c.Find("Cube2").localPosition);
                 Assert.Equal(-p3, c.Find("Cube4").localPosition);
                 Assert.Equal(inView.Find("Cube1").localPosition, p1);
             }
-            // The dust spawner adds one a second round its point; no DLC obstacles without the list.
-            Assert.InRange(Roots("SpaceDust").Count, 3, 5);
+            // The dust spawner adds one a second round its point (8 s in); no DLC obstacles without the list.
+            Assert.InRange(Roots("SpaceDust").Count, 7, 9);
             Assert.Contains("[log] DLC: 0", output);
         }
     }
