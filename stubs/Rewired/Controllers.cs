@@ -130,7 +130,7 @@ namespace Rewired.UI.ControlMapper {
             if (!isActiveAndEnabled) return "the remapping menu is not open";
             InputAction action = ReInput.mapping.GetAction(actionName);
             if (action == null) return "no action named " + actionName;
-            if (!Enum.TryParse(keyName, true, out KeyCode key) || !Enum.IsDefined(key) || key == KeyCode.None) return "no key named " + keyName;
+            if (!ReInput.TryKey(keyName, out KeyCode key)) return "no key named " + keyName;
             ReInput.mapping.BindKey(action, key);
             Engine.Print("[controls] " + action.name + " bound to " + key);
             return null;

@@ -44,8 +44,13 @@ namespace Rewired {
         /// <summary>Hook for the start: a keyboard key by its KeyCode name held down or released;
         /// a name KeyCode lacks is ignored.</summary>
         public static void SetKey(string keyName, bool held) {
-            if (!Enum.TryParse(keyName, true, out KeyCode key) || key == KeyCode.None) return;
+            if (!TryKey(keyName, out KeyCode key)) return;
             if (held) keysHeld.Add(key); else keysHeld.Remove(key);
+        }
+
+        // A key by its KeyCode name, in any case.
+        internal static bool TryKey(string keyName, out KeyCode key) {
+            return Enum.TryParse(keyName, true, out key) && Enum.IsDefined(key) && key != KeyCode.None;
         }
 
         /// <summary>End of frame: this frame's buttons become the previous state.</summary>
@@ -155,9 +160,9 @@ namespace Rewired {
                     InputAction action = p.Length == 4 ? mappingHelper.GetAction(p[1]) : null;
                     if (action == null) continue;
                     Pole pole = p[2] == "-" ? Pole.Negative : Pole.Positive;
+                    int element = Array.IndexOf(Joystick.DualShock4Elements, p[3]);
                     if (p[0] == ControllerType.Keyboard.ToString()) loaded.Add(ActionElementMap.Key(action.id, p[3], pole));
-                    else if (p[0] == ControllerType.Joystick.ToString() && Array.IndexOf(Joystick.DualShock4Elements, p[3]) >= 0)
-                        loaded.Add(ActionElementMap.Pad(action.id, Array.IndexOf(Joystick.DualShock4Elements, p[3]), pole));
+                    else if (p[0] == ControllerType.Joystick.ToString() && element >= 0) loaded.Add(ActionElementMap.Pad(action.id, element, pole));
                 }
                 return loaded;
             }
