@@ -81,15 +81,15 @@ public static class ApplicationManager
 
         PLAYBACK_STATE state;
 
-        // When an event already exists, a new one is created only if the path differs and the old
-        // event is still playing. In every other case, including a different path whose event has
-        // stopped, the method returns without starting anything.
+        // When an event already exists, a new one is created only if the path differs, whether or
+        // not the old event is still playing. For the same path the method returns without
+        // starting anything.
         if (currentEvent != null)
         {
             currentEvent.getPlaybackState(out state);
 
-            // Stops the music if its still playing
-            if (audioEvent != eventPath && state == PLAYBACK_STATE.PLAYING)
+            // Stops and releases the old music, playing or not
+            if (audioEvent != eventPath)
             {
                 StopMusic();
             }

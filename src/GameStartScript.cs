@@ -140,10 +140,10 @@ public class GameStartScript : MonoBehaviour {
         //resets the current monitor
         PlayerPrefs.SetInt("UnitySelectMonitor", monitorIndex);
 
-        int screenW = Screen.currentResolution.width;
-        int screenH = Screen.currentResolution.height;
+        int screenW = SaveLoadManager.optionsFile.screenRes.width;
+        int screenH = SaveLoadManager.optionsFile.screenRes.height;
 
-        // The window drops to 800x600 for one frame and is then set back to the size read before.
+        // The window drops to 800x600 for one frame and is then set to the saved resolution.
         // The monitor chosen in PlayerPrefs is applied by this resize.
         Screen.SetResolution(800, 600, SaveLoadManager.optionsFile.fullscreen);
 

@@ -75,6 +75,7 @@ public class MissionManager : MonoBehaviour {
         if (mission == null)
         {
             Debug.LogError("MissionManager could not find a mission with the name " + PlayerPrefs.GetString("Mission"));
+            return;
         }
 
         difficulty = mission.difficulty;

@@ -80,9 +80,9 @@ public class PACSVField {
 			pointData.Add(Quaternion.Euler(Dec, (RA / 24f)*360f, 0f) * Vector3.forward);
 			// Get the color
 			float val = 0.5f;
-			// A colour index containing a space counts as missing and uses the gradient's middle,
-			// 0.5.
-			bool noColor = grid[colorInd, x].Contains(" ");
+			// A colour index that is missing, empty or contains a space counts as missing and uses
+			// the gradient's middle, 0.5.
+			bool noColor = string.IsNullOrEmpty(grid[colorInd, x]) || grid[colorInd, x].Contains(" ");
 			if (!noColor) {
 				val = float.Parse(grid[colorInd, x], floatNS, CultureInfo.InvariantCulture);
 				// Maps colour indices from -0.33 to 1.64 onto 0 to 1. For example, 0.65 gives 0.98

@@ -116,6 +116,8 @@ public static class SaveLoadManager
             catch (SerializationException e)
             {
                 Debug.LogError("Failed to serialize. Reason: " + e.Message);
+                //An unreadable save file is treated as no save, a default one
+                saveFile = new GameSave();
             }
             finally
             {

@@ -319,6 +319,15 @@ public class MenuTests
                 Assert.EndsWith("volume 0.90", output.Split('\n').Last(l => l.Contains("[music] bus")));
                 Assert.Contains("HAVE: 250 SCRAP", second.Run("press Menu Submit\nwait 1.5\nclick Play\nwait 2\nselect Shuffle\nscreen"));
             }
+            // A save cut short, as by a crash while saving, reads as no save at the next start.
+            string save = Directory.GetFiles(first.DataDir, "ScrapperGameSave2.gbg", SearchOption.AllDirectories).Single();
+            using (FileStream f = File.OpenWrite(save)) f.SetLength(f.Length / 2);
+            using (var third = new Session(dataDir: first.DataDir)) {
+                string output = third.Run(ToMainMenu + "\nclick Play\nwait 2\nselect Shuffle\nscreen");
+                Assert.DoesNotContain("[error]", output);
+                Assert.Contains("Bounty 1/Text: ", output);
+                Assert.Contains("HAVE: 0 SCRAP", output);
+            }
         }
     }
 }

@@ -246,6 +246,10 @@ public class WorldTests
             Transform field = Roots("StarField")[0].transform;
             Assert.Null(field.GetComponent<MeshFilter>());
             Assert.Equal(4 * stars, field.GetChild(0).GetComponent<MeshFilter>().sharedMesh.vertices.Length);
+            // Quoted fields, and a row without its colour index (mid-gradient), as PAStarField imports them.
+            PAStarField[] quoted = PACSVField.CreateStarFieldsFromData("\"RA\",\"Dec\",Mag,ColorIndex\n\"6.752\",-16.72,-1.46,0.00\n18.616,38.78,0.03", 3f, field);
+            s.Run("wait 0.1");
+            Assert.Equal(8, quoted[0].GetComponent<MeshFilter>().sharedMesh.vertices.Length);
         }
     }
 

@@ -55,8 +55,8 @@ namespace PA {
 			MatchCollection coll = Regex.Matches(line, @"(((?<x>(?=[,\r\n]+))|""(?<x>([^""]|"""")+)""|(?<x>[^,\r\n]+)),?)", RegexOptions.ExplicitCapture);
 			string[] _cache = new string[coll.Count];
 			for (int i=0; i<coll.Count; i++) {
-				// Each match's whole text, with every comma removed, becomes one field.
-				_cache[i] = coll[i].Value.Replace(",", string.Empty);
+				// Each match's captured field, without its quotes and the comma after it, becomes one field.
+				_cache[i] = coll[i].Groups["x"].Value;
 			}
 			return _cache;
 		}
