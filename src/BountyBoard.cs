@@ -86,10 +86,10 @@ public class BountyBoard : MainMenuScreen
 
 			if (newMission == null) // If it didn't find a mission, something went wrong so reshuffle
 			{
-				playerStats.missionNames.Clear();
+				playerStats.missionNames.RemoveRange(buttonCount, playerStats.missionNames.Count - buttonCount);
 
-				// Only one name is saved back here, so the following buttons see fewer saved names
-				// than their index and roll fresh missions.
+				// The earlier buttons keep their names and only this one is saved back here, so the
+				// following buttons see fewer saved names than their index and roll fresh missions.
 				int rand = UnityEngine.Random.Range(0, missions.Count);
 				newMission = missions[rand];
 				playerStats.missionNames.Add(newMission.name);

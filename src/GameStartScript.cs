@@ -53,7 +53,7 @@ public class GameStartScript : MonoBehaviour {
             }
         }
         // Set the graphics settings if the value read from Options.cfg are valid
-        if(SaveLoadManager.optionsFile.graphicsQuality <= QualitySettings.names.Length)
+        if(SaveLoadManager.optionsFile.graphicsQuality < QualitySettings.names.Length)
             QualitySettings.SetQualityLevel(SaveLoadManager.optionsFile.graphicsQuality, true);
         else
             QualitySettings.SetQualityLevel(0, true);

@@ -15,9 +15,9 @@ public class GetPickupQuest : MiniQuest {
 
     protected override void Start() {
         base.Start();
-        // The integer Random.Range excludes its upper bound, so the count runs from minPickups to
-        // maxPickups - 1.
-        pickupsRequired = Random.Range(minPickups, maxPickups);
+        // The integer Random.Range excludes its upper bound, so 1 is added to let the count run
+        // from minPickups to maxPickups.
+        pickupsRequired = Random.Range(minPickups, maxPickups + 1);
         // Outside the AsteroidField scene the player gets 50% more time.
         if (ApplicationManager.GetSceneName() != "AsteroidField") {
             timeLimit *= 1.5f;

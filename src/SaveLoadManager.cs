@@ -52,7 +52,7 @@ public static class SaveLoadManager
         //Serialize the save file to a binary file
         //
         BinaryFormatter bf = new BinaryFormatter();
-        FileStream file = File.Open(fileDirectory, FileMode.OpenOrCreate);
+        FileStream file = File.Open(fileDirectory, FileMode.Create);
         try
         {
             LoadingScreen.ShowSaving();
@@ -295,10 +295,22 @@ public static class SaveLoadManager
         {
             BinaryFormatter bf = new BinaryFormatter();
             FileStream file = File.Open(Application.persistentDataPath + "/scrapperOptions.gbg", FileMode.Open);
-            optionsFile = (OptionSave)bf.Deserialize(file);
-            file.Close();
+            try
+            {
+                optionsFile = (OptionSave)bf.Deserialize(file);
+            }
+            catch (SerializationException e)
+            {
+                Debug.LogError("Failed to serialize. Reason: " + e.Message);
+                //An unreadable options file is treated as none, so the defaults below are used
+                optionsFile = null;
+            }
+            finally
+            {
+                file.Close();
+            }
         }
-        else
+        if (optionsFile == null || !File.Exists(Application.persistentDataPath + "/scrapperOptions.gbg"))
         {
             //
             //Default values

@@ -188,11 +188,11 @@ public class RunTests2
             Assert.Equal(5, Ship.playerStats.scrap);
 
             output = WaitFor(s, "questStartSound") + s.Run("screen");
-            Assert.Contains("Text: CHALLENGE: GET 2 PICKUPS", output);
-            Assert.Contains("Progress: 0/2", output);
+            Assert.Contains("Text: CHALLENGE: GET 4 PICKUPS", output);
+            Assert.Contains("Progress: 0/4", output);
             Ahead(Object.FindObjectsOfType<PickUp>().First(p => p.pickUp == PickUp.PickUpType.Boost), 30);
             output = s.Run("wait 1\nscreen\nwait 30\nscreen");
-            Assert.Contains("Progress: 1/2", output);
+            Assert.Contains("Progress: 1/4", output);
             Assert.Contains("Text: CHALLENGE FAILED", output);
             Assert.Equal(5, Ship.playerStats.scrap);
         }
