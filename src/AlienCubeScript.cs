@@ -18,8 +18,9 @@ public class AlienCubeScript : MonoBehaviour
    
     private AlienCubeTimer timer; 
 
-    [Tooltip("How fast the cubes float up and down")]
+    [Tooltip("How far the cubes float up and down")]
     public float floatAmount; 
+    private float floatOffset; // The curve's offset already added to the position
     [Tooltip("The curve that determines when and how the smaller cubes move")]
     public AnimationCurve floatYCurve = AnimationCurve.EaseInOut(0f, 0f, 1f, 1f); // Bottom to top scale
 
@@ -55,10 +56,12 @@ public class AlienCubeScript : MonoBehaviour
     // Update is called once per frame
     private void Update()
     {
-        // The offset is added to the current position on every frame instead of replacing it, so
-        // it builds up over time. Multiplying by Time.timeScale freezes the motion while the game
-        // is paused.
-        transform.position = new Vector3(transform.position.x + floatYCurve.Evaluate(timer.floatTimer) * transform.up.x * floatAmount * Time.timeScale, transform.position.y + floatYCurve.Evaluate(timer.floatTimer) * transform.up.y * floatAmount * Time.timeScale, transform.position.z + floatYCurve.Evaluate(timer.floatTimer) * transform.up.z * floatAmount * Time.timeScale);
+        // The curve gives the offset along the up axis; only its change since the last frame is
+        // added, so the cube bobs round where it was placed (a floating origin shift moves it
+        // too) at the timer's pace. The timer stands still while the game is paused.
+        float floatStep = floatYCurve.Evaluate(timer.floatTimer) - floatOffset;
+        floatOffset += floatStep;
+        transform.position = new Vector3(transform.position.x + floatStep * transform.up.x * floatAmount, transform.position.y + floatStep * transform.up.y * floatAmount, transform.position.z + floatStep * transform.up.z * floatAmount);
 
         // The second axis uses the timer a quarter cycle ahead. At orbitTimer 0 with the default
         // ease curve, Evaluate(0) is 0 and Evaluate(0.25) is 0.15625. With orbitDistance 2 that

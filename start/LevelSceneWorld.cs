@@ -78,7 +78,7 @@ public static partial class LevelScenes
         ObstacleScript o = Rock("AlienCube", 2, 4, true);
         o.gameObject.AddComponent<Light>();
         AlienCubeScript a = o.gameObject.AddComponent<AlienCubeScript>();
-        a.floatAmount = 0.05f;
+        a.floatAmount = 2;
         a.orbitDistance = 8;
         // Up and back down over the timer's cycle, as the inspector's curves would be, so a cube
         // bobs in place and the small cubes circle it.

@@ -123,6 +123,8 @@ public class WorldTests
             }
             int far = bob.IndexOf(bob.OrderBy(Mathf.Abs).Last());
             Assert.True(Mathf.Abs(bob[far]) > 1);
+            // The curve sets the offset (up to floatAmount either way), so the bob spans no more.
+            Assert.True(bob.Max() - bob.Min() <= 2 * ahead.GetComponent<AlienCubeScript>().floatAmount + 0.01f);
             Assert.Contains(bob.Skip(far), b => (bob[far] > 0 ? b : -b) < 0.2f);
             Assert.True(orbit.Max(p => p.y) > 1 && orbit.Min(p => p.y) < -1 && orbit.Max(p => p.z) > 1 && orbit.Min(p => p.z) < -1);
 
