@@ -41,8 +41,9 @@ public class FogBlender : MonoBehaviour {
 				colorList[i].color = Color.Lerp(colorList[i].color, GradientList[GNumber].colorKeys[i].color, Time.deltaTime * TransitionSpeed);
 				colorList[i].time = Mathf.Lerp(colorList[i].time, GradientList[GNumber].colorKeys[i].time, Time.deltaTime * TransitionSpeed);
 
-				AlphaList[i].alpha = Mathf.Lerp(AlphaList[i].alpha, GradientList[GNumber].alphaKeys[i].alpha,  Time.deltaTime * TransitionSpeed);
-				AlphaList[i].time = Mathf.Lerp(AlphaList[i].time, GradientList[GNumber].alphaKeys[i].time, Time.deltaTime * TransitionSpeed);
+				// A preset with fewer alpha keys repeats its last one, which leaves its alpha ramp as it is.
+				AlphaList[i].alpha = Mathf.Lerp(AlphaList[i].alpha, GradientList[GNumber].alphaKeys[Mathf.Min(i, GradientList[GNumber].alphaKeys.Length - 1)].alpha,  Time.deltaTime * TransitionSpeed);
+				AlphaList[i].time = Mathf.Lerp(AlphaList[i].time, GradientList[GNumber].alphaKeys[Mathf.Min(i, GradientList[GNumber].alphaKeys.Length - 1)].time, Time.deltaTime * TransitionSpeed);
 			}
 		}
 

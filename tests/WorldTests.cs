@@ -85,8 +85,13 @@ public class WorldTests
             var all = tunnels.OrderBy(t => t.transform.position.z).ToList();
             Assert.Equal(all[0].transform.position.z + 300, all[1].transform.position.z, 1);
             Assert.NotEqual(all[0].transform.Find("Fuel").gameObject.activeSelf, all[1].transform.Find("Fuel").gameObject.activeSelf);
-            // Fog triggers blend towards their presets.
-            Assert.Matches("fog preset [12]", s.Run("wait 10\nwhere 1 Cave"));
+            // Fog triggers blend towards their presets, also presets with fewer alpha keys than colour keys.
+            FogBlender fog = Object.FindObjectOfType<FogBlender>();
+            foreach (Gradient g in fog.GradientList) g.alphaKeys = new[] { new GradientAlphaKey(0.2f, 0), new GradientAlphaKey(1, 1) };
+            string blended = s.Run("wait 10\nwhere 1 Cave");
+            Assert.Matches("fog preset [12]", blended);
+            Assert.DoesNotContain("[error]", blended);
+            Assert.True(fog.AlphaList[7].time > 0.5f && fog.AlphaList[7].alpha > 0.5f);
             string output = s.Run("wait 11\nwhere 1 Gate\nscreen");
             Assert.Contains("Gate(Clone) [EndGoal]", output);
             Assert.Contains("WinText: Mission Complete!", output);
