@@ -27,8 +27,8 @@ public class PickUpSpawner : MonoBehaviour
         SpawnPickup();
 
         // In AlienSpace the prefab's own scale is restored by unparenting, setting the scale, then
-        // reparenting, so the spawner's scale does not enlarge the pickup.
-        if (ApplicationManager.GetSceneName() == "AlienSpace")
+        // reparenting, so the spawner's scale does not enlarge the pickup (if one was spawned).
+        if (ApplicationManager.GetSceneName() == "AlienSpace" && spawnedPickup != null)
         {
             spawnedPickup.transform.SetParent(null);
             spawnedPickup.transform.localScale = pickupScale;
@@ -46,11 +46,12 @@ public class PickUpSpawner : MonoBehaviour
     }
 
     /// <summary>
-    /// Does nothing while the previous pickup still exists; it only respawns after it is destroyed.
+    /// Does nothing while the previous pickup still exists, or when the spawner may not spawn; it
+    /// only respawns after it is destroyed.
     /// </summary>
     public void ResetPickup()
     {
-        if(spawnedPickup == null)
+        if(spawnedPickup == null && canSpawn)
         {
             SpawnPickup();
             spawnedPickup.transform.SetParent(null);

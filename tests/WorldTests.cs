@@ -66,6 +66,18 @@ public class WorldTests
             s.Run("wait 1.1");
             Assert.Equal(Vector3.one, grown.transform.localScale);
         }
+        // An objective spawner in AlienSpace outside a Collect mission spawns nothing, and is not reset into one.
+        using (var s = Level("AlienSpace", "AlienEasyCheckpoint")) {
+            s.Run("wait 0.1");
+            PickUpSpawner p = new GameObject("ObjectiveSpawner").AddComponent<PickUpSpawner>();
+            p.objectiveSpawner = true;
+            p.pickUps = Object.FindObjectOfType<RandomSpawning>().objectives;
+            s.Run("wait 0.1");
+            p.gameObject.BroadcastMessage("ResetPickup", SendMessageOptions.DontRequireReceiver);
+            s.Run("wait 0.1");
+            Assert.DoesNotContain("[error]", s.Transcript);
+            Assert.Equal(0, p.transform.childCount);
+        }
     }
 
     [Fact]
