@@ -82,8 +82,8 @@ public class TurretScript : MonoBehaviour
 				Vector3 rawRot = transform.localEulerAngles;
 				float baseRotAdd = 90f;
 
-				// Base rotation flips with reverseTurretRot; reverseBaseRot is not read.
-				if(reverseTurretRot)
+				// Base rotation flips with reverseBaseRot.
+				if(reverseBaseRot)
 				{
 					rot.x *= -1f;
 					baseRotAdd *= -1f;
@@ -131,14 +131,12 @@ public class TurretScript : MonoBehaviour
 				// limits.
 				turrets[i].transform.localEulerAngles = new Vector3(0, 0, Mathf.Clamp(rot.x, minTurretRotation, maxTurretRotation));
 
-				// Firing is only blocked while a barrel sits more than 2 degrees inside both
-				// limits.
-				if(turrets[i].transform.localEulerAngles.z > minTurretRotation + 2)
+				// Firing is blocked while a barrel sits within 2 degrees of either limit, where
+				// the clamp has stopped it short of its aim (the angle taken in -180 to 180, as
+				// the limits are).
+				if(ShipScript.AdjustRotation(turrets[i].transform.localEulerAngles).z <= minTurretRotation + 2 || ShipScript.AdjustRotation(turrets[i].transform.localEulerAngles).z >= maxTurretRotation - 2)
 				{
-					if(turrets[i].transform.localEulerAngles.z < maxTurretRotation - 2)
-					{
-						canShoot = false;
-					}
+					canShoot = false;
 				}
 			}
 		}

@@ -192,7 +192,11 @@ public class WorldTests
     {
         using (var s = Level("AsteroidField", "AsteroidEasyGoal")) {
             s.Run("wait 4");
-            Roots("Frigate")[0].transform.position = Ship.position + Ship.forward * 250 + Ship.up * 40;
+            // The barrels only pitch up (0 to -90): a ship below the frigate is out of their reach.
+            Transform frigate = Roots("Frigate")[0].transform;
+            frigate.position = Ship.position + Ship.forward * 250 + Ship.up * 40;
+            Assert.DoesNotContain("Turret Fire", s.Run("wait 4"));
+            frigate.position = Ship.position + Ship.forward * 400 - Ship.up * 40;
             GameObject crate = new GameObject("Crate");
             Rigidbody rb = crate.AddComponent<Rigidbody>();
             rb.useGravity = false;
