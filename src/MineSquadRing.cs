@@ -9,9 +9,9 @@ public class MineSquadRing : MineSquadScript {
 
     protected override void Awake()
     {
-        // The int overload of Random.Range never returns the maximum, so mineCountMax mines is
-        // never chosen.
-        mineCount = Random.Range(mineCountMin, mineCountMax);
+        // The int overload of Random.Range never returns its maximum, so one more is passed for
+        // mineCountMax mines to be chosen too.
+        mineCount = Random.Range(mineCountMin, mineCountMax + 1);
         base.Awake();
     }
     protected override void Update()

@@ -184,9 +184,9 @@ public class MineSquadScript : MonoBehaviour {
             // Each slot starts radiusSize − 1.5 units along the squad's up axis, which is world up
             // after the reset above, and is then rotated about the centre around the Z axis.
             var temp = transform.position + (transform.up * (radiusSize - 1.5f));
-            // The angle step uses integer division: 4 mines give 0, 90, 180 and 270°, while 7
-            // mines give steps of 51°, leaving a last gap of 54°.
-            Quaternion temp2 = Quaternion.Euler(new Vector3(0f, 0f, i * (360 / mines.Count)));
+            // The angle step shares 360° evenly: 4 mines give 0, 90, 180 and 270°, and 7 mines
+            // give steps of about 51.4°.
+            Quaternion temp2 = Quaternion.Euler(new Vector3(0f, 0f, i * (360f / mines.Count)));
             temp = ShipScript.RotateAroundPoint(temp, transform.position, temp2);
 
             var minePos = Instantiate(minePosPrefab, transform);
@@ -312,16 +312,24 @@ public class MineSquadScript : MonoBehaviour {
         }
         lasers.Clear();
 
-        // Formation slots are destroyed here and rebuilt by the next GetFormationPositions.
+        // Formation slots and start markers are destroyed here and rebuilt by the next
+        // GetFormationPositions.
         for (int i = 0; i < minePositions.Count; i++)
         {
             Destroy(minePositions[i]);
         }
         minePositions.Clear();
+        for (int i = 0; i < minePositionsStart.Count; i++)
+        {
+            Destroy(minePositionsStart[i]);
+        }
+        minePositionsStart.Clear();
 
         PlaceMines();
 
         inFormation = false;
         lasersActive = false;
+        // A slide cut short by the reset does not go on over the cleared slots.
+        minesMoving = false;
     }
 }

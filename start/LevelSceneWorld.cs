@@ -208,7 +208,7 @@ public static partial class LevelScenes
         if (ring) {
             MineSquadRing r = go.AddComponent<MineSquadRing>();
             r.mineCountMin = 4;
-            r.mineCountMax = 8;
+            r.mineCountMax = 7;
             s = r;
         } else {
             MineSquadNet n = go.AddComponent<MineSquadNet>();
