@@ -9,14 +9,14 @@ public class CameraShake : MonoBehaviour
 	public float shakeIntensity;
 
 	private bool shaking;
-	private bool doubleShake;
+	private int doubleShake;
 	private float shakeModifier;
 	private Vector3 startPos;
 	
 	void Start ()
 	{
 		shaking = false;
-		doubleShake = false;
+		doubleShake = 0;
 		startPos = transform.localPosition;
 		shakeModifier = 1f;
 	}
@@ -29,11 +29,10 @@ public class CameraShake : MonoBehaviour
 
 			// The range is a little uneven, so with intensity 10 the offset runs from -5.1 to 5.0.
 			float xShake = UnityEngine.Random.Range(-0.51f, 0.50f) * shakeIntensity * shakeModifier;
-			// x and y are replaced rather than offset, so the camera shakes around local zero, not
-			// around startPos.
-			shakePosition.x = xShake;
+			// x and y are offset from startPos, so the camera shakes around its rest position.
+			shakePosition.x = startPos.x + xShake;
 			float yShake = UnityEngine.Random.Range(-0.51f, 0.50f) * shakeIntensity * shakeModifier;
-			shakePosition.y = yShake;
+			shakePosition.y = startPos.y + yShake;
 
 			transform.localPosition = shakePosition;
 		}
@@ -44,10 +43,9 @@ public class CameraShake : MonoBehaviour
 		if (!shaking)
 			shaking = true;
 		else
-			doubleShake = true;
-		// Each call starts its own timer; a shake during a shake sets doubleShake so the first
-		// timer to end lets the second one finish, but three overlapping calls can still stop
-		// early.
+			doubleShake++;
+		// Each call starts its own timer; each shake during a shake adds to doubleShake, so the
+		// shake only stops when the last timer ends.
 		StartCoroutine(EndShake());
 	}
 
@@ -60,13 +58,13 @@ public class CameraShake : MonoBehaviour
 	public IEnumerator EndShake()
 	{
 		yield return new WaitForSeconds(shakeTime);
-		if (!doubleShake)
+		if (doubleShake == 0)
 		{
 			transform.localPosition = startPos;
 			shaking = false;
 			shakeModifier = 1f;
 		}
 		else
-			doubleShake = false;
+			doubleShake--;
 	}
 }

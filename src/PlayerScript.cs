@@ -865,7 +865,7 @@ public class PlayerScript : ShipScript
 						// along the camera's forward, and only while the space just ahead is
 						// clear.
 						victoryMoveDistance = 15 * Time.deltaTime;
-						if (!Physics.CheckSphere(transform.position + ((transform.forward * victoryMoveDistance) * Time.deltaTime), 1, victoryMoveMask, QueryTriggerInteraction.Ignore))
+						if (!Physics.CheckSphere(transform.position + (transform.forward * victoryMoveDistance), 1, victoryMoveMask, QueryTriggerInteraction.Ignore))
 						{
 							transform.Translate(playerCam.transform.forward * victoryMoveDistance, Space.World);
 						}
@@ -1984,8 +1984,8 @@ public class PlayerScript : ShipScript
 		speedParticleEmission.rateOverTime = normalParticleDensity;
 
         DOTween.To(() => actualCam.fieldOfView, x => actualCam.fieldOfView = x, normalFOV, BoostEffectFadeOutTime * boostEndSpeed).SetId("BoostCooldown");
-        DOTween.To(() => screenEffects.lensAbberations.vignette.blur, x => screenEffects.lensAbberations.vignette.blur = x, 0, BoostEffectFadeInTime * boostEndSpeed).SetId("BoostCooldown");
-        DOTween.To(() => screenEffects.lensAbberations.vignette.desaturate, x => screenEffects.lensAbberations.vignette.desaturate = x, 0, BoostEffectFadeInTime * boostEndSpeed).SetId("BoostCooldown");
+        DOTween.To(() => screenEffects.lensAbberations.vignette.blur, x => screenEffects.lensAbberations.vignette.blur = x, 0, BoostEffectFadeOutTime * boostEndSpeed).SetId("BoostCooldown");
+        DOTween.To(() => screenEffects.lensAbberations.vignette.desaturate, x => screenEffects.lensAbberations.vignette.desaturate = x, 0, BoostEffectFadeOutTime * boostEndSpeed).SetId("BoostCooldown");
 
         for (int i = 0; i < boostParticleEmitters.Count; i++)
         {
@@ -2933,6 +2933,11 @@ public class PlayerScript : ShipScript
 
 
                     pickUp.collected = true;
+                }
+                else
+                {
+                    // Its popup, destroy and replacement came with the first collider.
+                    return;
                 }
 
                 if (pickUp.collectedText != null)

@@ -14,9 +14,9 @@ public class Rotate : MonoBehaviour {
 	private void Update () {
 		float deltaTime;
 		if (rotateWhenPaused) {
-			// fixedDeltaTime does not follow Time.timeScale, so the object keeps turning when the
-			// game is paused; the speed then depends on frame rate rather than real time.
-			deltaTime = Time.fixedDeltaTime;
+			// unscaledDeltaTime does not follow Time.timeScale, so the object keeps turning when
+			// the game is paused, at the same degrees per real second.
+			deltaTime = Time.unscaledDeltaTime;
 		} else {
 			deltaTime = Time.deltaTime;
 		}

@@ -230,7 +230,7 @@ public class ShipScript : MonoBehaviour {
           if (isDodging && curveTimerDodge <= 1) {
                // The move is split by dodgeCurveLength, so dodgeSpeedMove is spread over the whole
                // dodge whatever its length.
-               transform.Translate(Quaternion.Euler(transform.right)*dodgeDirection*dodgeMoveCurve.Evaluate(curveTimerDodge)*(dodgeSpeedMove/dodgeCurveLength)*Time.deltaTime,Space.Self);
+               transform.Translate(dodgeDirection*dodgeMoveCurve.Evaluate(curveTimerDodge)*(dodgeSpeedMove/dodgeCurveLength)*Time.deltaTime,Space.Self);
                int dodgeDir = 0;
                // Horizontal dodges roll against their x sign; a purely vertical dodge uses the y
                // sign, and a zero dodgeDirection gives no roll.
