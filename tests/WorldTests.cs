@@ -66,6 +66,18 @@ public class WorldTests
             s.Run("wait 1.1");
             Assert.Equal(Vector3.one, grown.transform.localScale);
         }
+        // An objective spawner in AlienSpace outside a Collect mission spawns nothing, and is not reset into one.
+        using (var s = Level("AlienSpace", "AlienEasyCheckpoint")) {
+            s.Run("wait 0.1");
+            PickUpSpawner p = new GameObject("ObjectiveSpawner").AddComponent<PickUpSpawner>();
+            p.objectiveSpawner = true;
+            p.pickUps = Object.FindObjectOfType<RandomSpawning>().objectives;
+            s.Run("wait 0.1");
+            p.gameObject.BroadcastMessage("ResetPickup", SendMessageOptions.DontRequireReceiver);
+            s.Run("wait 0.1");
+            Assert.DoesNotContain("[error]", s.Transcript);
+            Assert.Equal(0, p.transform.childCount);
+        }
     }
 
     [Fact]
@@ -85,8 +97,13 @@ public class WorldTests
             var all = tunnels.OrderBy(t => t.transform.position.z).ToList();
             Assert.Equal(all[0].transform.position.z + 300, all[1].transform.position.z, 1);
             Assert.NotEqual(all[0].transform.Find("Fuel").gameObject.activeSelf, all[1].transform.Find("Fuel").gameObject.activeSelf);
-            // Fog triggers blend towards their presets.
-            Assert.Matches("fog preset [12]", s.Run("wait 10\nwhere 1 Cave"));
+            // Fog triggers blend towards their presets, also presets with fewer alpha keys than colour keys.
+            FogBlender fog = Object.FindObjectOfType<FogBlender>();
+            foreach (Gradient g in fog.GradientList) g.alphaKeys = new[] { new GradientAlphaKey(0.2f, 0), new GradientAlphaKey(1, 1) };
+            string blended = s.Run("wait 10\nwhere 1 Cave");
+            Assert.Matches("fog preset [12]", blended);
+            Assert.DoesNotContain("[error]", blended);
+            Assert.True(fog.AlphaList[7].time > 0.5f && fog.AlphaList[7].alpha > 0.5f);
             string output = s.Run("wait 11\nwhere 1 Gate\nscreen");
             Assert.Contains("Gate(Clone) [EndGoal]", output);
             Assert.Contains("WinText: Mission Complete!", output);
@@ -123,6 +140,8 @@ public class WorldTests
             }
             int far = bob.IndexOf(bob.OrderBy(Mathf.Abs).Last());
             Assert.True(Mathf.Abs(bob[far]) > 1);
+            // The curve sets the offset (up to floatAmount either way), so the bob spans no more.
+            Assert.True(bob.Max() - bob.Min() <= 2 * ahead.GetComponent<AlienCubeScript>().floatAmount + 0.01f);
             Assert.Contains(bob.Skip(far), b => (bob[far] > 0 ? b : -b) < 0.2f);
             Assert.True(orbit.Max(p => p.y) > 1 && orbit.Min(p => p.y) < -1 && orbit.Max(p => p.z) > 1 && orbit.Min(p => p.z) < -1);
 
@@ -173,7 +192,11 @@ public class WorldTests
     {
         using (var s = Level("AsteroidField", "AsteroidEasyGoal")) {
             s.Run("wait 4");
-            Roots("Frigate")[0].transform.position = Ship.position + Ship.forward * 250 + Ship.up * 40;
+            // The barrels only pitch up (0 to -90): a ship below the frigate is out of their reach.
+            Transform frigate = Roots("Frigate")[0].transform;
+            frigate.position = Ship.position + Ship.forward * 250 + Ship.up * 40;
+            Assert.DoesNotContain("Turret Fire", s.Run("wait 4"));
+            frigate.position = Ship.position + Ship.forward * 400 - Ship.up * 40;
             GameObject crate = new GameObject("Crate");
             Rigidbody rb = crate.AddComponent<Rigidbody>();
             rb.useGravity = false;
