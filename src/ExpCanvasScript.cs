@@ -225,6 +225,9 @@ public class ExpCanvasScript : MonoBehaviour
 	public void FinishExpFill()
 	{
 		DOTween.Kill("ExpFill");
+		// Killing a fade between two levels skips its callbacks, so the bar is shown again here.
+		fading = false;
+		expBar.alpha = 1;
 		int levelIndex = player.playerLevel - 1;
 		
 		// The bound check comes first so max level never reads past the end of the list.

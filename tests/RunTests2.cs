@@ -82,6 +82,13 @@ public class RunTests2
             Assert.Equal(total - 15000, save.exp);
             Assert.Equal(total, save.highScores.Single(h => h.missionName == "AsteroidEasyGoal").score);
         }
+        // Submit while the bar fades between two levels finishes the fill and shows the bar again.
+        using (var s = Level("AsteroidEasyGoal")) {
+            string output = s.Run("wait 30\nclick Next\nwait 3.5\npress Menu Submit\nwait 1\nscreen");
+            Assert.Contains("LevelText: Level: 3", output);
+            Assert.Contains("ExpText: " + Ship.playerStats.exp + "/15000", output);
+            Assert.Equal(1, Object.FindObjectOfType<ExpCanvasScript>().expBar.alpha);
+        }
     }
 
     [Fact]
