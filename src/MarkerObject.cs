@@ -81,6 +81,12 @@ public class MarkerObject : MonoBehaviour {
         }
     }
 
+    // Disabling removes the marker, so the one OnEnable creates is the only one.
+    private void OnDisable()
+    {
+        DeleteMarker();
+    }
+
     void OnDestroy()
     {
         DeleteMarker();
