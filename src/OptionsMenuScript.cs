@@ -441,22 +441,21 @@ public class OptionsMenuScript : MonoBehaviour {
     void CheckFullScreen() {
         Navigation qualityNav = qualityMenu.navigation;
         Navigation fullscreenNav = fullscreenToggle.navigation;
-        // Both branches give the same navigation links and hide both arrow colliders. The only
-        // difference is that the monitor buttons can be used only in fullscreen with more than one
-        // display.
+        // The monitor buttons can be used only in fullscreen with more than one display: then
+        // navigation passes through the monitor selector and its arrow colliders are on.
         if (fullscreenToggle.isOn == true && Display.displays.Length > 1) {
             monitorMenu.interactable = true;
             monitorMenuL.interactable = true;
             monitorMenuR.interactable = true;
 
-            qualityNav.selectOnUp = fullscreenToggle;
-            fullscreenNav.selectOnDown = qualityMenu;
+            qualityNav.selectOnUp = monitorMenu;
+            fullscreenNav.selectOnDown = monitorMenu;
 
             if (monitorMenuLCollider != null) {
-                monitorMenuLCollider.SetActive (false);
+                monitorMenuLCollider.SetActive (true);
             }
             if (monitorMenuRCollider != null) {
-                monitorMenuRCollider.SetActive (false);
+                monitorMenuRCollider.SetActive (true);
             }
         } else {
             monitorMenu.interactable = false;

@@ -227,6 +227,11 @@ public class MenuTests
     {
         using (var s = new Session()) {
             s.Run(ToMainMenu + "\nclick Options\nwait 2");
+            // Fullscreen with two displays: the monitor selector sits between fullscreen and quality, its arrows take the mouse.
+            OptionsMenuScript op = Object.FindObjectOfType<OptionsMenuScript>();
+            Assert.Same(op.monitorMenu, op.fullscreenToggle.navigation.selectOnDown);
+            Assert.Same(op.monitorMenu, op.qualityMenu.navigation.selectOnUp);
+            Assert.True(op.monitorMenuLCollider.activeInHierarchy && op.monitorMenuRCollider.activeInHierarchy);
             string output = s.Run("select Music Volume\naxis Horizontal Menu -1\npress Menu Left\npress Menu Left\nclick Back\nwait 2");
             Assert.EndsWith("volume 1.00", output.Split('\n').Last(l => l.Contains("[music] bus")));
             Assert.Contains("volume 0.80", output);
