@@ -125,11 +125,9 @@ public class OptionsMenuScript : MonoBehaviour {
         ReloadMenu ();
         SoundEffectManager.skipNext = true;
 
-        // Reopening on the graphics page is decided by where the container sits. ShowGraphics
-        // moves it to the negated position of child 0, so this equality only holds when child 0
-        // sits at the container's own position, such as at the origin; otherwise the gameplay page
-        // opens.
-        if (menuContainer.transform.localPosition == menuContainer.transform.GetChild (0).localPosition) {
+        // Reopening on the graphics page is decided by where the container sits: ShowGraphics
+        // moves it to the negated position of child 0; anywhere else the gameplay page opens.
+        if (menuContainer.transform.localPosition == -menuContainer.transform.GetChild (0).localPosition) {
             StartCoroutine (SelectButton (resolutionMenu.gameObject));
             ShowGraphics(true);
         } else {
@@ -431,6 +429,9 @@ public class OptionsMenuScript : MonoBehaviour {
     public void ResetToDefault() {
         SaveLoadManager.DeleteOptions ();
         SaveLoadManager.LoadOptions ();
+        // ReloadMenu adds its listeners again, so the ones added when the menu opened go first.
+        fullscreenToggle.onValueChanged.RemoveAllListeners();
+        backButton.onClick.RemoveAllListeners();
         ReloadMenu ();        			//submit them to the game
 
         StartCoroutine(ChangeMonitor(SaveLoadManager.optionsFile.monitorIndex, true));
