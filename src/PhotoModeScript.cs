@@ -62,13 +62,22 @@ public class PhotoModeScript : MonoBehaviour
         // reads "3840 X 2160".
         resolutionText1.text = ((Screen.width * resolutionModifier).ToString() + " X " + (Screen.height * resolutionModifier).ToString());
 
-        // Photos go one folder above the data path, while the existence check below uses a
-        // relative path, which resolves against the working directory.
+        // Photos go in the ScreenShots folder one above the data path, made here when missing.
         fileDir = Application.dataPath + "/../ScreenShots/Screenshot";
 
-        if (!Directory.Exists(@"ScreenShots"))
+        if (!Directory.Exists(Application.dataPath + "/../ScreenShots"))
         {
-            Directory.CreateDirectory(@"ScreenShots");
+            Directory.CreateDirectory(Application.dataPath + "/../ScreenShots");
+        }
+    }
+
+    private void OnEnable()
+    {
+        // A capture cut off by closing photo mode no longer blocks the camera when it opens again.
+        if (takingPhoto)
+        {
+            takingPhoto = false;
+            instructionsCanvas.SetActive(true);
         }
     }
 
@@ -139,14 +148,20 @@ public class PhotoModeScript : MonoBehaviour
         SoundEffectManager.PlaySound(audioProfile.defaultSound);
 
         // CaptureScreenshot writes the file asynchronously, so this waits until it exists before
-        // restoring the UI; while waiting, camera movement and new captures stay blocked.
-        while (!File.Exists(@file))
+        // restoring the UI; while waiting, camera movement and new captures stay blocked. A file
+        // still missing after five seconds of real time is a failed capture: no saved message.
+        float waitStart = Time.realtimeSinceStartup;
+        while (!File.Exists(@file) && Time.realtimeSinceStartup - waitStart < 5)
         {
             yield return new WaitForEndOfFrame();
         }
 
         takingPhoto = false;
         instructionsCanvas.SetActive(true);
+        if (!File.Exists(@file))
+        {
+            yield break;
+        }
         photoText = "Screenshot saved to " + file;
         photoMessageTimer = 0;
         displayPhotoMessage = true;
@@ -158,11 +173,12 @@ public class PhotoModeScript : MonoBehaviour
         float deltaMoveSpeed = moveSpeed * pausedDeltaTime;
         float deltaRotSpeed = rotSpeed * pausedDeltaTime;
         Vector3 translate = new Vector3(player.playerControls.GetAxisRaw("Horizontal Camera"), player.playerControls.GetAxisRaw("Vertical Camera"), player.playerControls.GetAxisRaw("Camera Zoom"));
-        Vector3 nextPos = transform.position + (translate * deltaMoveSpeed);
+        // Translate moves along the camera's own axes, so the spot checked is turned the same way.
+        Vector3 nextPos = transform.position + transform.TransformDirection(translate * deltaMoveSpeed);
 
         // A move is taken only if a 1-unit sphere at the new spot hits no masked collider
         // (triggers ignored) and it stays within maxDistance of the local origin.
-        if (!Physics.CheckSphere(nextPos, 1f, mask, QueryTriggerInteraction.Ignore) && Vector3.Distance(transform.localPosition + (translate * deltaMoveSpeed), Vector3.zero) <= maxDistance && translate != Vector3.zero)
+        if (!Physics.CheckSphere(nextPos, 1f, mask, QueryTriggerInteraction.Ignore) && Vector3.Distance(transform.localPosition + transform.localRotation * (translate * deltaMoveSpeed), Vector3.zero) <= maxDistance && translate != Vector3.zero)
         {
             transform.Translate(translate * deltaMoveSpeed);
         }
@@ -200,8 +216,7 @@ public class PhotoModeScript : MonoBehaviour
     }
 
     /// <summary>
-    /// Returns to the ship's origin and resets the modifier to 1; the resolution text is not
-    /// refreshed here.
+    /// Returns to the ship's origin and resets the modifier to 1, and the resolution text with it.
     /// </summary>
     private void ResetCamera()
     {
@@ -210,6 +225,7 @@ public class PhotoModeScript : MonoBehaviour
         firstFrame = true;
 
         resolutionModifier = 1;
+        resolutionText1.text = ((Screen.width * resolutionModifier).ToString() + " X " + (Screen.height * resolutionModifier).ToString());
     }
 
     private void OnGUI()

@@ -209,18 +209,35 @@ public class RunTests2
     public void PhotoModeMovesTheCameraAndWritesAPhoto()
     {
         using (var s = Level("AsteroidEasyGoal")) {
+            // A player started from another folder than its own: the photos go beside its data folder.
+            string player = Path.Combine(s.DataDir, "Player");
+            Application.dataPath = Path.Combine(player, "Game_Data");
             string output = s.Run("wait 6\npress Pause\nclick PhotoMode\nwait 1\nscreen");
             Assert.Contains("PhotoCanvas/Resolution: 1920 X 1080", output);
             Assert.DoesNotContain("PAUSED", output);
             output = s.Run("press Camera Resolution Up\npress Camera Resolution Up\npress Camera Resolution Down\nscreen\naxis Horizontal Camera 1\nwait 1\naxis Horizontal Camera 0");
             Assert.Contains("PhotoCanvas/Resolution: 3840 X 2160", output);
-            Assert.Equal(10f, GameObject.Find("PhotoCamera").transform.localPosition.x, 1);
+            Transform cam = GameObject.Find("PhotoCamera").transform;
+            Assert.Equal(10f, cam.localPosition.x, 1);
+            // Turned round, the camera stops with its 1-unit sphere clear of a rock (radius 5) on its way.
+            s.Run("axis Camera Rotation Y 1\nwait 3\naxis Camera Rotation Y 0");
+            GameObject rock = Rock();
+            rock.transform.position = cam.position + cam.right * 10;
+            s.Run("axis Horizontal Camera 1\nwait 1\naxis Horizontal Camera 0");
+            Assert.True(Vector3.Dot(rock.transform.position - cam.position, cam.right) > 5.99f);
 
             output = s.Run("press Take Photo\nwait 1\npress Close Camera\nwait 1\nscreen");
             string file = Regex.Match(output, @"Saved screenshot to (.*\.png) at 2 times resolution").Groups[1].Value;
             Assert.True(File.Exists(file));
-            File.Delete(file);
+            Assert.Equal(Path.Combine(player, "ScreenShots"), Path.GetDirectoryName(Path.GetFullPath(file)));
             Assert.Contains("PauseMenu/Title: PAUSED", output);
+
+            // A photo that cannot be written (its folder gone) gives the camera and its instructions back,
+            // after its wait or when photo mode is closed and opened again during it.
+            Directory.Delete(Path.Combine(player, "ScreenShots"), true);
+            output = s.Run("click PhotoMode\nwait 1\npress Take Photo\nwait 6\nscreen\npress Take Photo\nwait 1\npress Close Camera\nwait 1\nclick PhotoMode\nwait 1\nscreen");
+            Assert.DoesNotContain("Saved screenshot", output);
+            Assert.Equal(2, Regex.Matches(output, "PhotoCanvas/Instructions").Count);
         }
     }
 

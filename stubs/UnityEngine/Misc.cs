@@ -13,12 +13,11 @@ namespace UnityEngine
             "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAIAAACQd1PeAAAADElEQVR4nGNgYGAAAAAEAAH2FzhVAAAAAElFTkSuQmCC");
 
 
-        // Written at once; its folder is made when missing.
+        // Written at once; as in the engine, a missing folder is not made: an error line, no file.
         public static void CaptureScreenshot(string filename, int superSize)
         {
-            string dir = Path.GetDirectoryName(Path.GetFullPath(filename));
-            if (!string.IsNullOrEmpty(dir)) Directory.CreateDirectory(dir);
-            File.WriteAllBytes(filename, blankPng);
+            try { File.WriteAllBytes(filename, blankPng); }
+            catch (DirectoryNotFoundException) { Debug.LogError("Failed to store screen shot (" + filename + ")"); }
         }
     }
 }

@@ -20,10 +20,15 @@ namespace UnityEngine {
             }
             set => persistent = value;
         }
-        public static string dataPath => Path.Combine(Directory.GetCurrentDirectory(), "Game_Data").Replace('\\', '/');
+        static string data;
+        // Its parent is the working directory, unless set (a player started from another folder).
+        public static string dataPath {
+            get => data ?? Path.Combine(Directory.GetCurrentDirectory(), "Game_Data").Replace('\\', '/');
+            set => data = value;
+        }
         public static bool isEditor { get; set; }
         public static void OpenURL(string url) => Engine.Print("[url] " + url);
-        internal static void Reset() { persistent = null; isEditor = false; }
+        internal static void Reset() { persistent = null; data = null; isEditor = false; }
     }
 
     public struct Resolution {
