@@ -144,7 +144,7 @@ public class ColourPicker : MonoBehaviour, IPointerDownHandler, IPointerEnterHan
                 // dropped, yet GetColour still runs at the current point.
                 if (Vector2.Distance(cursor.transform.localPosition + cursorDelta, Vector2.zero) < cursorDistance)
                 {
-                    cursor.transform.position += cursorDelta;
+                    cursor.transform.localPosition += cursorDelta;
                 }
 
                 // The cursor's world position is handed to GetColour as a screen point.

@@ -265,7 +265,8 @@ public class ShipSelectionScript : MainMenuScreen
         else
         {
             backButton.interactable = true;
-            purchaseButton.interactable = true;
+            // Only a setup with something to buy has a purchase button, as CheckPrice set it.
+            purchaseButton.interactable = setupCost != 0;
             colourToggle.interactable = true;
             nextButton.interactable = true;
 
@@ -1326,7 +1327,7 @@ public class ShipSelectionScript : MainMenuScreen
                 tempGOList.Add(partContainers[2].transform.GetChild(i).gameObject);
             }
             partContainers[2].transform.DetachChildren();
-            partContainers[2].transform.position = new Vector3(0, wingMenuHeight + 1, 2);
+            partContainers[2].transform.position = new Vector3(0, shipMenuHeight + 1, 2);
 
             for (int i = 0; i < tempGOList.Count; i++)
             {

@@ -184,11 +184,11 @@ public class ShowControllerGlyphs : MonoBehaviour
 			result = elementIdentifierName;
 		}
 
-		// Shortens KeyCode names, e.g. "UpArrow" becomes "Up" and "Escape" becomes "Esc";
-		// "KeypadEnter" turns into "EnterEnter".
+		// Shortens KeyCode names, e.g. "UpArrow" becomes "Up", "Escape" becomes "Esc" and
+		// "Keypad5" becomes "Num 5".
 		result = result.Replace("Arrow", string.Empty);
 		result = result.Replace("ape", string.Empty);
-		result = result.Replace("Keypad", "Enter");
+		result = result.Replace("Keypad", "Num ");
 
 		return result;
 	}

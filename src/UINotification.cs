@@ -29,8 +29,8 @@ public class UINotification : MonoBehaviour
 			bool isThere = false;
 			for(int f = 0; f < all.Count; f++)
 			{
-				// Substring match, so "Notification12" also counts as slots 1 and 2.
-				if(all[f].name.Contains(i.ToString()))
+				// The whole name, so "Notification12" counts only as slot 12.
+				if(all[f].name == "Notification" + i)
 				{
 					isThere = true;
 				}

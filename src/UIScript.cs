@@ -269,6 +269,11 @@ public class UIScript : MonoBehaviour
 
             marker.markerIcon.transform.localScale = new Vector3(distScale, distScale, distScale);
         }
+        // Farther away it keeps the minimum size that it reaches at the scale distance.
+        else if (marker.markerType != MarkerType.MainObjective)
+        {
+            marker.markerIcon.transform.localScale = new Vector3(markerScaleMinimum, markerScaleMinimum, markerScaleMinimum);
+        }
 
         marker.markerIcon.transform.position = finalPos;
 
@@ -284,9 +289,8 @@ public class UIScript : MonoBehaviour
     {
         GameObject markerObj;
 
-        // Contains compares the struct's field values, including markerIcon; an equal value
-        // already in the list is logged and not added again.
-        if (!activeMarkers.Contains(newMarker))
+        // An object that already has a marker in the list is logged and gets no second one.
+        if (!activeMarkers.Exists(m => m.markedObject == newMarker.markedObject))
         {
             switch (newMarker.markerType)
             {
@@ -300,7 +304,7 @@ public class UIScript : MonoBehaviour
                     markerObj = Instantiate(markerPrefabPower, mainCamera.WorldToScreenPoint(newMarker.markedObject.transform.position), markerPrefabPower.transform.rotation) as GameObject;
                     break;
                 case MarkerType.Missile:
-                    markerObj = Instantiate(markerPrefabMissile, mainCamera.WorldToScreenPoint(newMarker.markedObject.transform.position), markerPrefabPower.transform.rotation) as GameObject;
+                    markerObj = Instantiate(markerPrefabMissile, mainCamera.WorldToScreenPoint(newMarker.markedObject.transform.position), markerPrefabMissile.transform.rotation) as GameObject;
                     break;
                 // Any other enum value falls back to the main objective prefab.
                 default:

@@ -290,12 +290,14 @@ public class RunTests2
                 Assert.Equal(want.Length, shown.Length);
                 for (int i = 0; i < want.Length; i++) Assert.InRange(shown[i], want[i] - 3, want[i] + 3);
             }
-            // A pickup in range switched off and on in one frame, as a recycled pickup is, keeps one marker.
+            // A pickup in range switched off and on in one frame, as a recycled pickup is, keeps one marker
+            // (its old one removed, not a second one refused).
             GameObject pickup = Object.FindObjectsOfType<MarkerObject>().First(m => m.isActive && m.markerType == UIScript.MarkerType.PowerUp
                 && Vector3.Distance(m.transform.position, ship) < range).gameObject;
             pickup.SetActive(false);
             pickup.SetActive(true);
             Assert.Equal(Regex.Matches(output, "PowerUpMarker").Count, Regex.Matches(s.Run("wait 0.02\nscreen"), "PowerUpMarker").Count);
+            Assert.DoesNotContain("Marker already exists", s.Transcript);
         }
     }
 
