@@ -82,6 +82,13 @@ public class RunTests2
             Assert.Equal(total - 15000, save.exp);
             Assert.Equal(total, save.highScores.Single(h => h.missionName == "AsteroidEasyGoal").score);
         }
+        // Submit while the bar fades between two levels finishes the fill and shows the bar again.
+        using (var s = Level("AsteroidEasyGoal")) {
+            string output = s.Run("wait 30\nclick Next\nwait 3.5\npress Menu Submit\nwait 1\nscreen");
+            Assert.Contains("LevelText: Level: 3", output);
+            Assert.Contains("ExpText: " + Ship.playerStats.exp + "/15000", output);
+            Assert.Equal(1, Object.FindObjectOfType<ExpCanvasScript>().expBar.alpha);
+        }
     }
 
     [Fact]
@@ -202,18 +209,35 @@ public class RunTests2
     public void PhotoModeMovesTheCameraAndWritesAPhoto()
     {
         using (var s = Level("AsteroidEasyGoal")) {
+            // A player started from another folder than its own: the photos go beside its data folder.
+            string player = Path.Combine(s.DataDir, "Player");
+            Application.dataPath = Path.Combine(player, "Game_Data");
             string output = s.Run("wait 6\npress Pause\nclick PhotoMode\nwait 1\nscreen");
             Assert.Contains("PhotoCanvas/Resolution: 1920 X 1080", output);
             Assert.DoesNotContain("PAUSED", output);
             output = s.Run("press Camera Resolution Up\npress Camera Resolution Up\npress Camera Resolution Down\nscreen\naxis Horizontal Camera 1\nwait 1\naxis Horizontal Camera 0");
             Assert.Contains("PhotoCanvas/Resolution: 3840 X 2160", output);
-            Assert.Equal(10f, GameObject.Find("PhotoCamera").transform.localPosition.x, 1);
+            Transform cam = GameObject.Find("PhotoCamera").transform;
+            Assert.Equal(10f, cam.localPosition.x, 1);
+            // Turned round, the camera stops with its 1-unit sphere clear of a rock (radius 5) on its way.
+            s.Run("axis Camera Rotation Y 1\nwait 3\naxis Camera Rotation Y 0");
+            GameObject rock = Rock();
+            rock.transform.position = cam.position + cam.right * 10;
+            s.Run("axis Horizontal Camera 1\nwait 1\naxis Horizontal Camera 0");
+            Assert.True(Vector3.Dot(rock.transform.position - cam.position, cam.right) > 5.99f);
 
             output = s.Run("press Take Photo\nwait 1\npress Close Camera\nwait 1\nscreen");
             string file = Regex.Match(output, @"Saved screenshot to (.*\.png) at 2 times resolution").Groups[1].Value;
             Assert.True(File.Exists(file));
-            File.Delete(file);
+            Assert.Equal(Path.Combine(player, "ScreenShots"), Path.GetDirectoryName(Path.GetFullPath(file)));
             Assert.Contains("PauseMenu/Title: PAUSED", output);
+
+            // A photo that cannot be written (its folder gone) gives the camera and its instructions back,
+            // after its wait or when photo mode is closed and opened again during it.
+            Directory.Delete(Path.Combine(player, "ScreenShots"), true);
+            output = s.Run("click PhotoMode\nwait 1\npress Take Photo\nwait 6\nscreen\npress Take Photo\nwait 1\npress Close Camera\nwait 1\nclick PhotoMode\nwait 1\nscreen");
+            Assert.DoesNotContain("Saved screenshot", output);
+            Assert.Equal(2, Regex.Matches(output, "PhotoCanvas/Instructions").Count);
         }
     }
 
@@ -266,6 +290,14 @@ public class RunTests2
                 Assert.Equal(want.Length, shown.Length);
                 for (int i = 0; i < want.Length; i++) Assert.InRange(shown[i], want[i] - 3, want[i] + 3);
             }
+            // A pickup in range switched off and on in one frame, as a recycled pickup is, keeps one marker
+            // (its old one removed, not a second one refused).
+            GameObject pickup = Object.FindObjectsOfType<MarkerObject>().First(m => m.isActive && m.markerType == UIScript.MarkerType.PowerUp
+                && Vector3.Distance(m.transform.position, ship) < range).gameObject;
+            pickup.SetActive(false);
+            pickup.SetActive(true);
+            Assert.Equal(Regex.Matches(output, "PowerUpMarker").Count, Regex.Matches(s.Run("wait 0.02\nscreen"), "PowerUpMarker").Count);
+            Assert.DoesNotContain("Marker already exists", s.Transcript);
         }
     }
 
