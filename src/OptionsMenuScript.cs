@@ -343,9 +343,12 @@ public class OptionsMenuScript : MonoBehaviour {
         scoreToggle.isOn = SaveLoadManager.optionsFile.hideScore;
         notifToggle.isOn = SaveLoadManager.optionsFile.scoreNotifs;
 
-        qualityIndex = SaveLoadManager.optionsFile.graphicsQuality;
-        // The saved quality level indexes qualityNames directly, so it must lie between zero and
-        // the number of quality levels minus one.
+        // A saved quality level past the levels there are falls back to the first, as at start.
+        if (SaveLoadManager.optionsFile.graphicsQuality < qualityNames.Count) {
+            qualityIndex = SaveLoadManager.optionsFile.graphicsQuality;
+        } else {
+            qualityIndex = 0;
+        }
         qualityMenu.transform.Find ("Quality Text").GetComponent<Text>().text = qualityNames [qualityIndex];
 
         // A saved monitor index that points past the displays now connected falls back to the
