@@ -20,7 +20,7 @@ public class SlipTests
         MineSquadRing ring = squadPrefab.AddComponent<MineSquadRing>();
         ring.minePrefab = mine;
         ring.mineCountMin = 3;
-        ring.mineCountMax = 4;
+        ring.mineCountMax = 3;
         ring.mask = 1;
         Engine.BuildingAssets = false;
 
