@@ -42,8 +42,9 @@ public class FogBlender : MonoBehaviour {
 				colorList[i].time = Mathf.Lerp(colorList[i].time, GradientList[GNumber].colorKeys[i].time, Time.deltaTime * TransitionSpeed);
 
 				// A preset with fewer alpha keys repeats its last one, which leaves its alpha ramp as it is.
-				AlphaList[i].alpha = Mathf.Lerp(AlphaList[i].alpha, GradientList[GNumber].alphaKeys[Mathf.Min(i, GradientList[GNumber].alphaKeys.Length - 1)].alpha,  Time.deltaTime * TransitionSpeed);
-				AlphaList[i].time = Mathf.Lerp(AlphaList[i].time, GradientList[GNumber].alphaKeys[Mathf.Min(i, GradientList[GNumber].alphaKeys.Length - 1)].time, Time.deltaTime * TransitionSpeed);
+				GradientAlphaKey alphaKey = GradientList[GNumber].alphaKeys[Mathf.Min(i, GradientList[GNumber].alphaKeys.Length - 1)];
+				AlphaList[i].alpha = Mathf.Lerp(AlphaList[i].alpha, alphaKey.alpha,  Time.deltaTime * TransitionSpeed);
+				AlphaList[i].time = Mathf.Lerp(AlphaList[i].time, alphaKey.time, Time.deltaTime * TransitionSpeed);
 			}
 		}
 

@@ -134,7 +134,8 @@ public class TurretScript : MonoBehaviour
 				// Firing is blocked while a barrel sits within 2 degrees of either limit, where
 				// the clamp has stopped it short of its aim (the angle taken in -180 to 180, as
 				// the limits are).
-				if(ShipScript.AdjustRotation(turrets[i].transform.localEulerAngles).z <= minTurretRotation + 2 || ShipScript.AdjustRotation(turrets[i].transform.localEulerAngles).z >= maxTurretRotation - 2)
+				float pitch = ShipScript.AdjustRotation(turrets[i].transform.localEulerAngles).z;
+				if(pitch <= minTurretRotation + 2 || pitch >= maxTurretRotation - 2)
 				{
 					canShoot = false;
 				}
