@@ -88,10 +88,10 @@ public class ShipScript : MonoBehaviour {
           damageSpeedModifier = 1;
           damageTurningModifier = 0;
 
-          List<Transform> tempObjs = new List<Transform>(GetComponentsInChildren<Transform>());
-          for (int i = 0; i < tempObjs.Count; i++) {
-             if (tempObjs[i].name.Contains("TurretPoint")) {
-                turretPoints.Add(tempObjs[i].gameObject);
+          List<Transform> childTransforms = new List<Transform>(GetComponentsInChildren<Transform>());
+          for (int i = 0; i < childTransforms.Count; i++) {
+             if (childTransforms[i].name.Contains("TurretPoint")) {
+                turretPoints.Add(childTransforms[i].gameObject);
              }
           }
           currentMoveSpeed = moveSpeed;
@@ -158,10 +158,10 @@ public class ShipScript : MonoBehaviour {
      }
      private void MoveShip() {
           float step = Time.deltaTime; //delta time accounts for every second's worth of "frame"
-          float step2 = (currentMoveSpeed*boostAmountCurrent*damageSpeedModifier)*Time.deltaTime;
+          float moveStep = (currentMoveSpeed*boostAmountCurrent*damageSpeedModifier)*Time.deltaTime;
 
           //forward movement and velocity calcs
-          moveAmount = step2;
+          moveAmount = moveStep;
           //calculate the movement direction and speed
           if (!reverseCurveX) {
                turnDirection.y *= turnCurve.Evaluate(curveTimerY);
@@ -213,7 +213,7 @@ public class ShipScript : MonoBehaviour {
           transform.Rotate(turnVelocity * step, Space.Self); //turn
           // Moves along rotObj's forward rather than this transform's, so rolling the model does
           // not bend the flight path.
-          transform.Translate(rotObj.transform.forward*step2, Space.World); //move
+          transform.Translate(rotObj.transform.forward*moveStep, Space.World); //move
           RollShip(step);
      } //MoveShip
      protected IEnumerator StartRoll() {
