@@ -2541,7 +2541,7 @@ public class PlayerScript : ShipScript
             {
                 GameObject instantiatedText = null;
 
-                instantiatedText = Instantiate(notificationText.gameObject) as GameObject;
+                instantiatedText = Instantiate(notificationText.gameObject);
 
                 // Placed under the HUD canvas's first child at the template's screen position.
                 instantiatedText.transform.SetParent(uiCanvas.transform.GetChild(0));
@@ -2567,7 +2567,7 @@ public class PlayerScript : ShipScript
         {
             GameObject instantiatedText = null;
 
-            instantiatedText = Instantiate(questText.gameObject) as GameObject;
+            instantiatedText = Instantiate(questText.gameObject);
 
             instantiatedText.transform.SetParent(uiCanvas.transform.GetChild(0));
             instantiatedText.transform.localPosition = Vector2.zero;
@@ -2943,7 +2943,7 @@ public class PlayerScript : ShipScript
                 if (pickUp.collectedText != null)
                 {
                     // A copy of the popup text is placed at the centre of the HUD canvas.
-                    GameObject newInstantiatedText = Instantiate(instantiatedText) as GameObject;
+                    GameObject newInstantiatedText = Instantiate(instantiatedText);
                     newInstantiatedText.transform.SetParent(uiCanvas.transform);
                     newInstantiatedText.transform.localPosition = Vector3.zero;
                 }
@@ -2976,7 +2976,7 @@ public class PlayerScript : ShipScript
                     CreateQuestNotification(currentQuest.description);
 
                     GameObject instantiatedText = null;
-                    instantiatedText = Instantiate(questStatusText.gameObject) as GameObject;
+                    instantiatedText = Instantiate(questStatusText.gameObject);
 
                     instantiatedText.transform.SetParent(uiCanvas.transform.GetChild(0));
                     instantiatedText.transform.localScale = new Vector3(0.8f, 0.8f, 0.8f);
