@@ -2445,7 +2445,7 @@ public class PlayerScript : ShipScript
         currentCamera = actualCam.gameObject;
 
         SoundEffectManager.PlaySound(audioProfile.stopPhotoCameraSound);
-        SoundEffectManager.skipNext = true; ;
+        SoundEffectManager.skipNext = true;
     }
 
     /// <summary>
