@@ -1287,20 +1287,20 @@ public class PlayerScript : ShipScript
             for (int i = 0; i < engineSlots.Count; i++)
             {
                 //Spawn the engine
-                ShipPart currentWing = GetEngine(PlayerPrefs.GetInt("Engine"));
+                ShipPart currentEngine = GetEngine(PlayerPrefs.GetInt("Engine"));
                 // Same slot-suffix rule as the wings. A slot ending in "1" takes "Engine_1".
-                GameObject wingTemp = currentWing.transform.Find("Engine_" + engineSlots[i].name.Last()).gameObject;
-                GameObject wing = Instantiate(wingTemp, engineSlots[i].transform.position, engineSlots[i].transform.rotation, engineSlots[i].transform);
-                wing.transform.localPosition = wingTemp.transform.localPosition;
-                wing.transform.localRotation = wingTemp.transform.localRotation;
+                GameObject engineTemp = currentEngine.transform.Find("Engine_" + engineSlots[i].name.Last()).gameObject;
+                GameObject engine = Instantiate(engineTemp, engineSlots[i].transform.position, engineSlots[i].transform.rotation, engineSlots[i].transform);
+                engine.transform.localPosition = engineTemp.transform.localPosition;
+                engine.transform.localRotation = engineTemp.transform.localRotation;
 
                 //Stats
                 if (useLevel && engineSlots[i] == engineSlots.First())
                 {
                     // The engine's stats count once, from the first engine slot.
-                    moveSpeed += currentWing.GetComponent<ShipPart>().speedStat * 5;
-                    turnSpeed += currentWing.GetComponent<ShipPart>().turnStat * 5;
-                    dodgeCurveLength -= currentWing.GetComponent<ShipPart>().rollStat * 0.1f;
+                    moveSpeed += currentEngine.GetComponent<ShipPart>().speedStat * 5;
+                    turnSpeed += currentEngine.GetComponent<ShipPart>().turnStat * 5;
+                    dodgeCurveLength -= currentEngine.GetComponent<ShipPart>().rollStat * 0.1f;
                 }
 
                 //Get Emitters
