@@ -651,30 +651,30 @@ public class PlayerScript : ShipScript
 
             // Stays empty for any scene not named below, which leaves the stage number out of the
             // leaderboard name.
-            string num = string.Empty;
+            string stageNumber = string.Empty;
             var type = missionManager.missionType;
             string leaderboardType = string.Empty;
             string diff = string.Empty;
 
             if (scene == "AsteroidField")
             {
-                num = "1";
+                stageNumber = "1";
             }
             else if (scene == "ShipGraveyard")
             {
-                num = "2";
+                stageNumber = "2";
             }
             else if (scene == "CrystalCaves")
             {
-                num = "3";
+                stageNumber = "3";
             }
             else if (scene == "AlienSpace")
             {
-                num = "4";
+                stageNumber = "4";
             }
             else if (scene == "BlockadeRun")
             {
-                num = "5";
+                stageNumber = "5";
             }
 
             // Upper-case mission type tag, matching the leaderboard naming scheme above.
@@ -711,7 +711,7 @@ public class PlayerScript : ShipScript
 
             // Leaderboard name in steam:
             // STAGE_<number>_<leaderboard type>_<leaderboard difficulty>
-            Debug.Log("STAGE_" + num + "_" + leaderboardType + "_" + diff);
+            Debug.Log("STAGE_" + stageNumber + "_" + leaderboardType + "_" + diff);
 
             // Upload to Leaderboard:
             // <Mission name>, <leaderboard type> , <Difficulty>
@@ -720,7 +720,7 @@ public class PlayerScript : ShipScript
             // HARD gives "Rift, Goal, Hard": first letter kept, the rest lower-cased.
             PlayerPrefs.SetString("Leaderboard", leaderboardEnum);
 
-            SteamFunctions.FindLeaderboard(num, leaderboardType, diff);
+            SteamFunctions.FindLeaderboard(stageNumber, leaderboardType, diff);
         }
 
         // The ship model is spawned here and the part stats applied before base.Awake. The
@@ -2515,10 +2515,10 @@ public class PlayerScript : ShipScript
         DOTween.Kill("ShieldCooldown", false);
 
         invulnerabilityState = true;
-        float flo = 0;
+        float cooldown = 0;
         // A tween from 0 to 0 serves only as a timer that clears invulnerability after
         // shieldLossInvulnerabilityTime.
-        DOTween.To(() => flo, x => flo = x, 0, shieldLossInvulnerabilityTime).OnComplete(delegate { invulnerabilityState = false; }).SetId("ShieldCooldown");
+        DOTween.To(() => cooldown, x => cooldown = x, 0, shieldLossInvulnerabilityTime).OnComplete(delegate { invulnerabilityState = false; }).SetId("ShieldCooldown");
 
         CameraShake();
         SoundEffectManager.PlaySound(audioProfile.shieldEndSound);
@@ -2830,18 +2830,18 @@ public class PlayerScript : ShipScript
             }
             else
             {
-                Rigidbody ReplicaBody = GetComponent<Rigidbody>();
+                Rigidbody shipBody = GetComponent<Rigidbody>();
                 // Freeing all constraints lets the impulses below spin and throw the ship.
-                ReplicaBody.constraints = RigidbodyConstraints.None;
+                shipBody.constraints = RigidbodyConstraints.None;
 
                 // Movement since last frame, expressed along the camera's axes, times 15 becomes
                 // the launch impulse.
                 Vector3 finalPosition = actualCam.transform.InverseTransformDirection(transform.position - actualCam.transform.position) - actualCam.transform.InverseTransformDirection(previousPosition - actualCam.transform.position);
-                ReplicaBody.AddRelativeForce(finalPosition * 15, ForceMode.Impulse);
+                shipBody.AddRelativeForce(finalPosition * 15, ForceMode.Impulse);
 
                 // Spin comes from last frame's change in Euler angles times 4, plus a small random
                 // nudge on x and y.
-                ReplicaBody.AddRelativeTorque((shipModel.transform.eulerAngles - previousRotation) * 4 + new Vector3(Random.Range(-.5f, .5f), Random.Range(-.5f, .5f)), ForceMode.Impulse);
+                shipBody.AddRelativeTorque((shipModel.transform.eulerAngles - previousRotation) * 4 + new Vector3(Random.Range(-.5f, .5f), Random.Range(-.5f, .5f)), ForceMode.Impulse);
 
                 for (int i = 0; i < engineParticleEmitters.Count; i++)
                 {
