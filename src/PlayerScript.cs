@@ -1272,14 +1272,14 @@ public class PlayerScript : ShipScript
 
                 // Emitters under the slot go to the boost list if their name contains
                 // "EngineRingBoost". All others go to the engine list.
-                ParticleSystem[] bEmitters = wingSlots[i].GetComponentsInChildren<ParticleSystem>();
+                ParticleSystem[] slotEmitters = wingSlots[i].GetComponentsInChildren<ParticleSystem>();
 
-                for (int j = 0; j < bEmitters.Length; j++)
+                for (int j = 0; j < slotEmitters.Length; j++)
                 {
-                    if (bEmitters[j].name.Contains("EngineRingBoost"))
-                        boostParticleEmitters.Add(bEmitters[j]);
+                    if (slotEmitters[j].name.Contains("EngineRingBoost"))
+                        boostParticleEmitters.Add(slotEmitters[j]);
                     else
-                        engineParticleEmitters.Add(bEmitters[j]);
+                        engineParticleEmitters.Add(slotEmitters[j]);
                 }
             }
 
@@ -1304,14 +1304,14 @@ public class PlayerScript : ShipScript
                 }
 
                 //Get Emitters
-                ParticleSystem[] bEmitters = engineSlots[i].GetComponentsInChildren<ParticleSystem>();
+                ParticleSystem[] slotEmitters = engineSlots[i].GetComponentsInChildren<ParticleSystem>();
 
-                for (int j = 0; j < bEmitters.Length; j++)
+                for (int j = 0; j < slotEmitters.Length; j++)
                 {
-                    if (bEmitters[j].name.Contains("EngineRingBoost"))
-                        boostParticleEmitters.Add(bEmitters[j]);
+                    if (slotEmitters[j].name.Contains("EngineRingBoost"))
+                        boostParticleEmitters.Add(slotEmitters[j]);
                     else
-                        engineParticleEmitters.Add(bEmitters[j]);
+                        engineParticleEmitters.Add(slotEmitters[j]);
                 }
             }
         }
