@@ -66,12 +66,12 @@ public class FloatingOrigin : MonoBehaviour
                 {
                     parts = new ParticleSystem.Particle[length];
                 }
-                int num = particleSystem.GetParticles(parts);
-                for (int j = 0; j < num; ++j)
+                int particleCount = particleSystem.GetParticles(parts);
+                for (int j = 0; j < particleCount; ++j)
                 {
                     parts[j].position -= currentOffset;
                 }
-                particleSystem.SetParticles(parts, num);
+                particleSystem.SetParticles(parts, particleCount);
                 // A system is restarted only if it was playing, so systems that were already
                 // paused stay paused.
                 if (playing)
