@@ -651,30 +651,30 @@ public class PlayerScript : ShipScript
 
             // Stays empty for any scene not named below, which leaves the stage number out of the
             // leaderboard name.
-            string num = string.Empty;
+            string stageNumber = string.Empty;
             var type = missionManager.missionType;
             string leaderboardType = string.Empty;
             string diff = string.Empty;
 
             if (scene == "AsteroidField")
             {
-                num = "1";
+                stageNumber = "1";
             }
             else if (scene == "ShipGraveyard")
             {
-                num = "2";
+                stageNumber = "2";
             }
             else if (scene == "CrystalCaves")
             {
-                num = "3";
+                stageNumber = "3";
             }
             else if (scene == "AlienSpace")
             {
-                num = "4";
+                stageNumber = "4";
             }
             else if (scene == "BlockadeRun")
             {
-                num = "5";
+                stageNumber = "5";
             }
 
             // Upper-case mission type tag, matching the leaderboard naming scheme above.
@@ -711,7 +711,7 @@ public class PlayerScript : ShipScript
 
             // Leaderboard name in steam:
             // STAGE_<number>_<leaderboard type>_<leaderboard difficulty>
-            Debug.Log("STAGE_" + num + "_" + leaderboardType + "_" + diff);
+            Debug.Log("STAGE_" + stageNumber + "_" + leaderboardType + "_" + diff);
 
             // Upload to Leaderboard:
             // <Mission name>, <leaderboard type> , <Difficulty>
@@ -720,7 +720,7 @@ public class PlayerScript : ShipScript
             // HARD gives "Rift, Goal, Hard": first letter kept, the rest lower-cased.
             PlayerPrefs.SetString("Leaderboard", leaderboardEnum);
 
-            SteamFunctions.FindLeaderboard(num, leaderboardType, diff);
+            SteamFunctions.FindLeaderboard(stageNumber, leaderboardType, diff);
         }
 
         // The ship model is spawned here and the part stats applied before base.Awake. The
@@ -1272,14 +1272,14 @@ public class PlayerScript : ShipScript
 
                 // Emitters under the slot go to the boost list if their name contains
                 // "EngineRingBoost". All others go to the engine list.
-                ParticleSystem[] bEmitters = wingSlots[i].GetComponentsInChildren<ParticleSystem>();
+                ParticleSystem[] slotEmitters = wingSlots[i].GetComponentsInChildren<ParticleSystem>();
 
-                for (int j = 0; j < bEmitters.Length; j++)
+                for (int j = 0; j < slotEmitters.Length; j++)
                 {
-                    if (bEmitters[j].name.Contains("EngineRingBoost"))
-                        boostParticleEmitters.Add(bEmitters[j]);
+                    if (slotEmitters[j].name.Contains("EngineRingBoost"))
+                        boostParticleEmitters.Add(slotEmitters[j]);
                     else
-                        engineParticleEmitters.Add(bEmitters[j]);
+                        engineParticleEmitters.Add(slotEmitters[j]);
                 }
             }
 
@@ -1287,31 +1287,31 @@ public class PlayerScript : ShipScript
             for (int i = 0; i < engineSlots.Count; i++)
             {
                 //Spawn the engine
-                ShipPart currentWing = GetEngine(PlayerPrefs.GetInt("Engine"));
+                ShipPart currentEngine = GetEngine(PlayerPrefs.GetInt("Engine"));
                 // Same slot-suffix rule as the wings. A slot ending in "1" takes "Engine_1".
-                GameObject wingTemp = currentWing.transform.Find("Engine_" + engineSlots[i].name.Last()).gameObject;
-                GameObject wing = Instantiate(wingTemp, engineSlots[i].transform.position, engineSlots[i].transform.rotation, engineSlots[i].transform);
-                wing.transform.localPosition = wingTemp.transform.localPosition;
-                wing.transform.localRotation = wingTemp.transform.localRotation;
+                GameObject engineTemp = currentEngine.transform.Find("Engine_" + engineSlots[i].name.Last()).gameObject;
+                GameObject engine = Instantiate(engineTemp, engineSlots[i].transform.position, engineSlots[i].transform.rotation, engineSlots[i].transform);
+                engine.transform.localPosition = engineTemp.transform.localPosition;
+                engine.transform.localRotation = engineTemp.transform.localRotation;
 
                 //Stats
                 if (useLevel && engineSlots[i] == engineSlots.First())
                 {
                     // The engine's stats count once, from the first engine slot.
-                    moveSpeed += currentWing.GetComponent<ShipPart>().speedStat * 5;
-                    turnSpeed += currentWing.GetComponent<ShipPart>().turnStat * 5;
-                    dodgeCurveLength -= currentWing.GetComponent<ShipPart>().rollStat * 0.1f;
+                    moveSpeed += currentEngine.GetComponent<ShipPart>().speedStat * 5;
+                    turnSpeed += currentEngine.GetComponent<ShipPart>().turnStat * 5;
+                    dodgeCurveLength -= currentEngine.GetComponent<ShipPart>().rollStat * 0.1f;
                 }
 
                 //Get Emitters
-                ParticleSystem[] bEmitters = engineSlots[i].GetComponentsInChildren<ParticleSystem>();
+                ParticleSystem[] slotEmitters = engineSlots[i].GetComponentsInChildren<ParticleSystem>();
 
-                for (int j = 0; j < bEmitters.Length; j++)
+                for (int j = 0; j < slotEmitters.Length; j++)
                 {
-                    if (bEmitters[j].name.Contains("EngineRingBoost"))
-                        boostParticleEmitters.Add(bEmitters[j]);
+                    if (slotEmitters[j].name.Contains("EngineRingBoost"))
+                        boostParticleEmitters.Add(slotEmitters[j]);
                     else
-                        engineParticleEmitters.Add(bEmitters[j]);
+                        engineParticleEmitters.Add(slotEmitters[j]);
                 }
             }
         }
@@ -2445,7 +2445,7 @@ public class PlayerScript : ShipScript
         currentCamera = actualCam.gameObject;
 
         SoundEffectManager.PlaySound(audioProfile.stopPhotoCameraSound);
-        SoundEffectManager.skipNext = true; ;
+        SoundEffectManager.skipNext = true;
     }
 
     /// <summary>
@@ -2515,10 +2515,10 @@ public class PlayerScript : ShipScript
         DOTween.Kill("ShieldCooldown", false);
 
         invulnerabilityState = true;
-        float flo = 0;
+        float cooldown = 0;
         // A tween from 0 to 0 serves only as a timer that clears invulnerability after
         // shieldLossInvulnerabilityTime.
-        DOTween.To(() => flo, x => flo = x, 0, shieldLossInvulnerabilityTime).OnComplete(delegate { invulnerabilityState = false; }).SetId("ShieldCooldown");
+        DOTween.To(() => cooldown, x => cooldown = x, 0, shieldLossInvulnerabilityTime).OnComplete(delegate { invulnerabilityState = false; }).SetId("ShieldCooldown");
 
         CameraShake();
         SoundEffectManager.PlaySound(audioProfile.shieldEndSound);
@@ -2541,7 +2541,7 @@ public class PlayerScript : ShipScript
             {
                 GameObject instantiatedText = null;
 
-                instantiatedText = Instantiate(notificationText.gameObject) as GameObject;
+                instantiatedText = Instantiate(notificationText.gameObject);
 
                 // Placed under the HUD canvas's first child at the template's screen position.
                 instantiatedText.transform.SetParent(uiCanvas.transform.GetChild(0));
@@ -2567,7 +2567,7 @@ public class PlayerScript : ShipScript
         {
             GameObject instantiatedText = null;
 
-            instantiatedText = Instantiate(questText.gameObject) as GameObject;
+            instantiatedText = Instantiate(questText.gameObject);
 
             instantiatedText.transform.SetParent(uiCanvas.transform.GetChild(0));
             instantiatedText.transform.localPosition = Vector2.zero;
@@ -2830,18 +2830,18 @@ public class PlayerScript : ShipScript
             }
             else
             {
-                Rigidbody ReplicaBody = GetComponent<Rigidbody>();
+                Rigidbody shipBody = GetComponent<Rigidbody>();
                 // Freeing all constraints lets the impulses below spin and throw the ship.
-                ReplicaBody.constraints = RigidbodyConstraints.None;
+                shipBody.constraints = RigidbodyConstraints.None;
 
                 // Movement since last frame, expressed along the camera's axes, times 15 becomes
                 // the launch impulse.
                 Vector3 finalPosition = actualCam.transform.InverseTransformDirection(transform.position - actualCam.transform.position) - actualCam.transform.InverseTransformDirection(previousPosition - actualCam.transform.position);
-                ReplicaBody.AddRelativeForce(finalPosition * 15, ForceMode.Impulse);
+                shipBody.AddRelativeForce(finalPosition * 15, ForceMode.Impulse);
 
                 // Spin comes from last frame's change in Euler angles times 4, plus a small random
                 // nudge on x and y.
-                ReplicaBody.AddRelativeTorque((shipModel.transform.eulerAngles - previousRotation) * 4 + new Vector3(Random.Range(-.5f, .5f), Random.Range(-.5f, .5f)), ForceMode.Impulse);
+                shipBody.AddRelativeTorque((shipModel.transform.eulerAngles - previousRotation) * 4 + new Vector3(Random.Range(-.5f, .5f), Random.Range(-.5f, .5f)), ForceMode.Impulse);
 
                 for (int i = 0; i < engineParticleEmitters.Count; i++)
                 {
@@ -2943,7 +2943,7 @@ public class PlayerScript : ShipScript
                 if (pickUp.collectedText != null)
                 {
                     // A copy of the popup text is placed at the centre of the HUD canvas.
-                    GameObject newInstantiatedText = Instantiate(instantiatedText) as GameObject;
+                    GameObject newInstantiatedText = Instantiate(instantiatedText);
                     newInstantiatedText.transform.SetParent(uiCanvas.transform);
                     newInstantiatedText.transform.localPosition = Vector3.zero;
                 }
@@ -2976,7 +2976,7 @@ public class PlayerScript : ShipScript
                     CreateQuestNotification(currentQuest.description);
 
                     GameObject instantiatedText = null;
-                    instantiatedText = Instantiate(questStatusText.gameObject) as GameObject;
+                    instantiatedText = Instantiate(questStatusText.gameObject);
 
                     instantiatedText.transform.SetParent(uiCanvas.transform.GetChild(0));
                     instantiatedText.transform.localScale = new Vector3(0.8f, 0.8f, 0.8f);
