@@ -75,18 +75,17 @@ public class MineSquadScript : MonoBehaviour {
         // triggers.
         for (int i = 0; i < mineCount; i++)
         {
-            var temp = 0;
-            var temp2 = radiusSize;
-            bool tempBool = false;
+            var tries = 0;
+            bool gaveUp = false;
             do
             {
-                spawnPosition = transform.position + (Random.insideUnitSphere * temp2);
-                temp++;
-                if (temp > 100) { tempBool = true; }
+                spawnPosition = transform.position + (Random.insideUnitSphere * radiusSize);
+                tries++;
+                if (tries > 100) { gaveUp = true; }
             }
-            while (Physics.CheckSphere(spawnPosition, 0.5f * minePrefab.transform.localScale.x, mask, QueryTriggerInteraction.Ignore) && !tempBool);
+            while (Physics.CheckSphere(spawnPosition, 0.5f * minePrefab.transform.localScale.x, mask, QueryTriggerInteraction.Ignore) && !gaveUp);
 
-            if (!tempBool)
+            if (!gaveUp)
             {
                 GameObject mine = Instantiate(minePrefab, transform);
                 mine.transform.position = spawnPosition;
@@ -279,18 +278,17 @@ public class MineSquadScript : MonoBehaviour {
         Vector3 spawnPosition;
         for (int i = 0; i < mines.Count; i++)
         {
-            var temp = 0;
-            var temp2 = radiusSize;
-            bool tempBool = false;
+            var tries = 0;
+            bool gaveUp = false;
             do
             {
-                spawnPosition = transform.position + (Random.insideUnitSphere * temp2);
-                temp++;
-                if (temp > 50) { tempBool = true; }
+                spawnPosition = transform.position + (Random.insideUnitSphere * radiusSize);
+                tries++;
+                if (tries > 50) { gaveUp = true; }
             }
-            while (Physics.CheckSphere(spawnPosition, 0.5f * minePrefab.transform.localScale.x, mask, QueryTriggerInteraction.Ignore) && !tempBool);
+            while (Physics.CheckSphere(spawnPosition, 0.5f * minePrefab.transform.localScale.x, mask, QueryTriggerInteraction.Ignore) && !gaveUp);
 
-            if (!tempBool)
+            if (!gaveUp)
             {
                 mines[i].transform.position = spawnPosition;
             }
