@@ -182,14 +182,14 @@ public class MineSquadScript : MonoBehaviour {
         {
             // Each slot starts radiusSize − 1.5 units along the squad's up axis, which is world up
             // after the reset above, and is then rotated about the centre around the Z axis.
-            var temp = transform.position + (transform.up * (radiusSize - 1.5f));
+            var slotPosition = transform.position + (transform.up * (radiusSize - 1.5f));
             // The angle step shares 360° evenly: 4 mines give 0, 90, 180 and 270°, and 7 mines
             // give steps of about 51.4°.
-            Quaternion temp2 = Quaternion.Euler(new Vector3(0f, 0f, i * (360f / mines.Count)));
-            temp = ShipScript.RotateAroundPoint(temp, transform.position, temp2);
+            Quaternion slotRotation = Quaternion.Euler(new Vector3(0f, 0f, i * (360f / mines.Count)));
+            slotPosition = ShipScript.RotateAroundPoint(slotPosition, transform.position, slotRotation);
 
             var minePos = Instantiate(minePosPrefab, transform);
-            minePos.transform.position = temp;
+            minePos.transform.position = slotPosition;
             minePos.name = "FormationPosition" + i;
             minePositions.Add(minePos);
         }
@@ -222,16 +222,16 @@ public class MineSquadScript : MonoBehaviour {
         {
             // Finishes any tween with the id "MineTween" at once, before the mines are frozen.
             DOTween.Complete("MineTween");
-            var temp = 1;
+            var firstTarget = 1;
             for (int i = 0; i < mines.Count; i++)
             {
                 mines[i].rBody.constraints = RigidbodyConstraints.FreezePosition | RigidbodyConstraints.FreezeRotation | RigidbodyConstraints.FreezeRotationZ;
                 
-                for (int k = temp; k < mines.Count; k++)
+                for (int k = firstTarget; k < mines.Count; k++)
                 {
                     mines[i].targets.Add(mines[k]);
                 }
-                temp += 1;
+                firstTarget += 1;
             }
 
             CreateLasers();
