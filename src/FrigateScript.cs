@@ -79,9 +79,9 @@ public class FrigateScript : MonoBehaviour {
         // The move threshold is never below the last spawn distance plus 100, so a frigate that
         // had to be placed further out is not moved again at once. For example, maxDistance 400
         // with a last spawn at 380 gives 480.
-        float maxDistanceReduced = Mathf.Max(maxDistance, lastSpawnDistance + 100.0f);
+        float moveDistance = Mathf.Max(maxDistance, lastSpawnDistance + 100.0f);
 
-        if (moveAutomatically && distance > maxDistanceReduced) {
+        if (moveAutomatically && distance > moveDistance) {
             MoveFrigate();
         }else if  (canShoot && distance < shotDistance && !player.isDead && player.canMove) {
             Shoot();
@@ -101,7 +101,7 @@ public class FrigateScript : MonoBehaviour {
 
     //A loop to move the frigate to the given distance from the player
     void MoveFrigate(){
-        float maxDistanceReduced = spawnDistance;
+        float currentSpawnDistance = spawnDistance;
         // The box collider stays off while the frigate is moved, and the jets are stopped and
         // restarted, so the jump causes no contact and leaves no trail.
         boxCollider.enabled = false;
@@ -122,12 +122,12 @@ public class FrigateScript : MonoBehaviour {
         //If no position is found within the count, keep trying 20 world units further from the player
         do{
             if(positionCheckCounter >= positionCheckCount){
-                maxDistanceReduced += 20.0f;
+                currentSpawnDistance += 20.0f;
                 positionCheckCounter = 0;
                 reduction += 1;
             }
 
-            position = player.transform.position + (Random.onUnitSphere * maxDistanceReduced);
+            position = player.transform.position + (Random.onUnitSphere * currentSpawnDistance);
             positionCheckCounter += 1;
 
             //make sure the frigate won't overlpa with the stage
@@ -145,7 +145,7 @@ public class FrigateScript : MonoBehaviour {
         transform.position = position;
         transform.eulerAngles = new Vector3(0.0f, Random.value * 360.0f, 0.0f);
         // Update uses this value to raise its own move threshold.
-        lastSpawnDistance = maxDistanceReduced;
+        lastSpawnDistance = currentSpawnDistance;
 
         moved = true;
 
