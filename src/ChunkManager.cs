@@ -208,7 +208,7 @@ public class ChunkManager : MonoBehaviour
             {
                 // Parked chunks sit at 10000 on each axis, on layer 9, with colliders off and the
                 // object inactive; DeleteChunk returns chunks to this same state.
-                GameObject chunk = Instantiate(ChunkTypes[x], new Vector3(10000f, 10000f, 10000f), Quaternion.identity) as GameObject;
+                GameObject chunk = Instantiate(ChunkTypes[x], new Vector3(10000f, 10000f, 10000f), Quaternion.identity);
                 // Integer Random.Range excludes the upper bound, so each axis turns by 0, 90 or
                 // 180 degrees, giving copies of one prefab different orientations.
                 chunk.transform.Rotate(Random.Range(0, 3) * 90, Random.Range(0, 3) * 90, Random.Range(0, 3) * 90);
