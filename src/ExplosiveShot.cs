@@ -79,7 +79,7 @@ public class ExplosiveShot : MonoBehaviour
             Rigidbody rb = overlaps[i].GetComponent<Rigidbody>();
 
             if (rb != null)
-                (rb).AddExplosionForce(10, this.transform.position, 100f, 0, ForceMode.Impulse);
+                rb.AddExplosionForce(10, this.transform.position, 100f, 0, ForceMode.Impulse);
         }
         // Set last, but collisions during this call can't re-enter because detonation is triggered
         // from Update or a collision.
