@@ -61,7 +61,7 @@ public class ColourRandomiser : MonoBehaviour
 
     void GetLevelColour()
     {
-        levelColour = chunkManager.GetComponent<ChunkManager>().levelColour; ;
+        levelColour = chunkManager.GetComponent<ChunkManager>().levelColour;
     }
 
     void SetTextureColour(Transform Child)
