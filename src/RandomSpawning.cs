@@ -168,7 +168,7 @@ public class RandomSpawning : MonoBehaviour {
 		//Spawn Frigates
 		for (int i = 0; i < numFrigates; i++) {
 			// Frigates all start at the same fixed point, not around the player.
-			GameObject newFrigate = Instantiate (frigate, new Vector3 (0, 0, 500), Quaternion.identity);
+			Instantiate (frigate, new Vector3 (0, 0, 500), Quaternion.identity);
 		}
 
 		int currentBigObject = 0;
