@@ -303,7 +303,7 @@ public class PAStarField : MonoBehaviour {
 		mesh.colors = colors.ToArray();
 		mesh.triangles = indices.ToArray();
 		// Finally, set the object bounds enormously high so the stars are always drawn
-		mesh.bounds = new Bounds(Vector3.zero, 100000f * Vector3.one);
+		mesh.bounds = new Bounds(Vector3.zero, INFINITY * Vector3.one);
 		Random.seed = oldSeed;
 	}
 	
