@@ -18,7 +18,7 @@ public class ColourRandomiser : MonoBehaviour
     /// <summary>
     /// Added to the brightness of each outline colour in SetLineColour.
     /// </summary>
-    float hueamount = 1;
+    float lineBrightness = 1;
     [Range(0, 0.25f)]
     public float hueChangeAmount;
     public float difficultyCurve;
@@ -94,7 +94,7 @@ public class ColourRandomiser : MonoBehaviour
             // outline matches.
             lineColour = mat.GetColor("_TextureColour");
             Color.RGBToHSV(lineColour, out h, out s, out v);
-            v += hueamount;
+            v += lineBrightness;
             lineColour = Color.HSVToRGB(h, s, v);
             mat = m.GetComponent<Renderer>().material;
             mat.SetColor("_LineColour", lineColour);
