@@ -52,9 +52,9 @@ public class FogBlender : MonoBehaviour {
 		SF.UpdateTextures();
 	}
 
-	public void SetGradientToBlend(int gradientNumber, float Timer)
+	public void SetGradientToBlend(int gradientNumber, float speed)
 	{
 		GNumber = gradientNumber;
-		TransitionSpeed = Timer;
+		TransitionSpeed = speed;
 	}
 }
