@@ -177,14 +177,11 @@ public class ChunkManager : MonoBehaviour
 
         Color.RGBToHSV(levelColour, out h, out s, out v);
         Color.RGBToHSV(player.textureColour, out ph, out ps, out pv);
-        float difference = h, playerHue = ph;
         float differenceAbsolute = 0f;
         do
         {
             randomHue = Random.Range(0f, 1f);
-            difference = randomHue;
-            playerHue = ph;
-            differenceAbsolute = Mathf.Abs(difference - playerHue);
+            differenceAbsolute = Mathf.Abs(randomHue - ph);
             if (differenceAbsolute > 0.5f) differenceAbsolute = 1f - differenceAbsolute;
         }
         while (differenceAbsolute < colourThreshold);
