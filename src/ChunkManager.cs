@@ -81,11 +81,11 @@ public class ChunkManager : MonoBehaviour
     /// <summary>
     /// The keyframe of levelSpawnCurve in use; its value picks the pool in MoveWorld.
     /// </summary>
-    Keyframe animationKeyCounter;
+    Keyframe currentKey;
     PlayerScript player;
 
     //Added to the curve keyframe when needed, starts at 0
-    int currentkeyframe;
+    int currentKeyIndex;
 
     //The distance between the closest chunk center and the ship
     float distanceFromChunkToPlayer;
@@ -107,8 +107,8 @@ public class ChunkManager : MonoBehaviour
         //Set level difficulty by Difficulty 
         int Difficulty = missionManager.difficulty;
 
-        // currentkeyframe is 0 here, so the level begins at the curve's first keyframe.
-        animationKeyCounter = levelSpawnCurve.keys[currentkeyframe];
+        // currentKeyIndex is 0 here, so the level begins at the curve's first keyframe.
+        currentKey = levelSpawnCurve.keys[currentKeyIndex];
 
         switch (Difficulty)
         {
@@ -340,7 +340,7 @@ public class ChunkManager : MonoBehaviour
                         // The current keyframe's value picks the pool: 0 easy, 0.1 medium, 0.2
                         // hard. These are exact float comparisons; any other value logs a message
                         // and leaves the cell empty.
-                        if (animationKeyCounter.value == 0f)
+                        if (currentKey.value == 0f)
                         {
                             int randomInt = Random.Range(0, Difficulty0Chunks.Count);
                             Difficulty0Chunks[randomInt].transform.position = new Vector3(PlayerChunkPos.x - chunkSize + chunkSize * i, PlayerChunkPos.y - chunkSize + chunkSize * j, PlayerChunkPos.z - chunkSize + chunkSize * k);
@@ -361,7 +361,7 @@ public class ChunkManager : MonoBehaviour
                             ActiveChunks.Add(Difficulty0Chunks[randomInt]);
                             Difficulty0Chunks.Remove(Difficulty0Chunks[randomInt]);
                         }
-                        else if (animationKeyCounter.value == 0.1f)
+                        else if (currentKey.value == 0.1f)
                         {
                             int randomInt = Random.Range(0, Difficulty1Chunks.Count);
                             Difficulty1Chunks[randomInt].transform.position = new Vector3(PlayerChunkPos.x - chunkSize + chunkSize * i, PlayerChunkPos.y - chunkSize + chunkSize * j, PlayerChunkPos.z - chunkSize + chunkSize * k);
@@ -375,7 +375,7 @@ public class ChunkManager : MonoBehaviour
                             ActiveChunks.Add(Difficulty1Chunks[randomInt]);
                             Difficulty1Chunks.Remove(Difficulty1Chunks[randomInt]);
                         }
-                        else if (animationKeyCounter.value == 0.2f)
+                        else if (currentKey.value == 0.2f)
                         {
                             int randomInt = Random.Range(0, Difficulty2Chunks.Count);
                             Difficulty2Chunks[randomInt].transform.position = new Vector3(PlayerChunkPos.x - chunkSize + chunkSize * i, PlayerChunkPos.y - chunkSize + chunkSize * j, PlayerChunkPos.z - chunkSize + chunkSize * k);
@@ -501,18 +501,18 @@ public class ChunkManager : MonoBehaviour
     {
         //If the curve is not at the max time, increment the level difficulty
         //If the curve is at the max time, set the difficulty to 0
-        if (animationKeyCounter.time != levelSpawnCurve.keys[levelSpawnCurve.length - 1].time)
+        if (currentKey.time != levelSpawnCurve.keys[levelSpawnCurve.length - 1].time)
         {
             if (Random.Range(0, 3) == 2)
             {
-                animationKeyCounter = levelSpawnCurve.keys[currentkeyframe + 1];
-                currentkeyframe++;
+                currentKey = levelSpawnCurve.keys[currentKeyIndex + 1];
+                currentKeyIndex++;
             }
         }
         else
         {
-            animationKeyCounter = levelSpawnCurve.keys[0];
-            currentkeyframe = 0;
+            currentKey = levelSpawnCurve.keys[0];
+            currentKeyIndex = 0;
         }
     }
 
