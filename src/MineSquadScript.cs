@@ -75,18 +75,17 @@ public class MineSquadScript : MonoBehaviour {
         // triggers.
         for (int i = 0; i < mineCount; i++)
         {
-            var temp = 0;
-            var temp2 = radiusSize;
-            bool tempBool = false;
+            var tries = 0;
+            bool gaveUp = false;
             do
             {
-                spawnPosition = transform.position + (Random.insideUnitSphere * temp2);
-                temp++;
-                if (temp > 100) { tempBool = true; }
+                spawnPosition = transform.position + (Random.insideUnitSphere * radiusSize);
+                tries++;
+                if (tries > 100) { gaveUp = true; }
             }
-            while (Physics.CheckSphere(spawnPosition, 0.5f * minePrefab.transform.localScale.x, mask, QueryTriggerInteraction.Ignore) && !tempBool);
+            while (Physics.CheckSphere(spawnPosition, 0.5f * minePrefab.transform.localScale.x, mask, QueryTriggerInteraction.Ignore) && !gaveUp);
 
-            if (!tempBool)
+            if (!gaveUp)
             {
                 GameObject mine = Instantiate(minePrefab, transform);
                 mine.transform.position = spawnPosition;
@@ -183,14 +182,14 @@ public class MineSquadScript : MonoBehaviour {
         {
             // Each slot starts radiusSize − 1.5 units along the squad's up axis, which is world up
             // after the reset above, and is then rotated about the centre around the Z axis.
-            var temp = transform.position + (transform.up * (radiusSize - 1.5f));
+            var slotPosition = transform.position + (transform.up * (radiusSize - 1.5f));
             // The angle step shares 360° evenly: 4 mines give 0, 90, 180 and 270°, and 7 mines
             // give steps of about 51.4°.
-            Quaternion temp2 = Quaternion.Euler(new Vector3(0f, 0f, i * (360f / mines.Count)));
-            temp = ShipScript.RotateAroundPoint(temp, transform.position, temp2);
+            Quaternion slotRotation = Quaternion.Euler(new Vector3(0f, 0f, i * (360f / mines.Count)));
+            slotPosition = ShipScript.RotateAroundPoint(slotPosition, transform.position, slotRotation);
 
             var minePos = Instantiate(minePosPrefab, transform);
-            minePos.transform.position = temp;
+            minePos.transform.position = slotPosition;
             minePos.name = "FormationPosition" + i;
             minePositions.Add(minePos);
         }
@@ -223,16 +222,16 @@ public class MineSquadScript : MonoBehaviour {
         {
             // Finishes any tween with the id "MineTween" at once, before the mines are frozen.
             DOTween.Complete("MineTween");
-            var temp = 1;
+            var firstTarget = 1;
             for (int i = 0; i < mines.Count; i++)
             {
                 mines[i].rBody.constraints = RigidbodyConstraints.FreezePosition | RigidbodyConstraints.FreezeRotation | RigidbodyConstraints.FreezeRotationZ;
                 
-                for (int k = temp; k < mines.Count; k++)
+                for (int k = firstTarget; k < mines.Count; k++)
                 {
                     mines[i].targets.Add(mines[k]);
                 }
-                temp += 1;
+                firstTarget += 1;
             }
 
             CreateLasers();
@@ -279,18 +278,17 @@ public class MineSquadScript : MonoBehaviour {
         Vector3 spawnPosition;
         for (int i = 0; i < mines.Count; i++)
         {
-            var temp = 0;
-            var temp2 = radiusSize;
-            bool tempBool = false;
+            var tries = 0;
+            bool gaveUp = false;
             do
             {
-                spawnPosition = transform.position + (Random.insideUnitSphere * temp2);
-                temp++;
-                if (temp > 50) { tempBool = true; }
+                spawnPosition = transform.position + (Random.insideUnitSphere * radiusSize);
+                tries++;
+                if (tries > 50) { gaveUp = true; }
             }
-            while (Physics.CheckSphere(spawnPosition, 0.5f * minePrefab.transform.localScale.x, mask, QueryTriggerInteraction.Ignore) && !tempBool);
+            while (Physics.CheckSphere(spawnPosition, 0.5f * minePrefab.transform.localScale.x, mask, QueryTriggerInteraction.Ignore) && !gaveUp);
 
-            if (!tempBool)
+            if (!gaveUp)
             {
                 mines[i].transform.position = spawnPosition;
             }
