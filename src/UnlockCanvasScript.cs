@@ -132,7 +132,7 @@ public class UnlockCanvasScript : MonoBehaviour
             // Update Steam Stats and Achievements
             if (ApplicationManager.steamEnabled && !SteamStatsAndAchievements.CheckAchievement("TWENTY_ONE_PARTS_1_6"))
             {
-                SteamStatsAndAchievements.SetStat(4, ApplicationManager.totalParts);
+                SteamStatsAndAchievements.SetStat((int)StatsID.PARTS_AVAILABLE, ApplicationManager.totalParts);
 
                 // Progress is reported only while the later achievement is still locked: below 10
                 // parts toward the first, from 10 to 20 toward the second.
