@@ -196,7 +196,7 @@ public class BountyBoard : MainMenuScreen
 			missionsToLoad.AddRange(Resources.LoadAll("DLCMissions").ToList());
 
 		foreach (Mission m in missionsToLoad) // Turn each mission into an actual mission class
-			missions.Add((Mission)m);
+			missions.Add(m);
 
 		for (int i = 0; i < buttons.Count; i++)
 		{
