@@ -233,12 +233,12 @@ public class ColourPicker : MonoBehaviour, IPointerDownHandler, IPointerEnterHan
             // image has colour.
             if (textureColour.a > 0)
             {
-                float randomTextureHue, s, v;
+                float h, s, v;
 
-                Color.RGBToHSV(textureColour, out randomTextureHue, out s, out v);
+                Color.RGBToHSV(textureColour, out h, out s, out v);
                 // Brightness drops by LightDim while the sampled hue and saturation are kept.
                 v -= LightDim;
-                textureColour = Color.HSVToRGB(randomTextureHue, s, v);
+                textureColour = Color.HSVToRGB(h, s, v);
 
                 SetColour();
             }
