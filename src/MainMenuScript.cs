@@ -95,8 +95,8 @@ public class MainMenuScript : MonoBehaviour
             // and the stored logoTextPos keeps the position it had before the move.
             LogoMenuScript LogoScript = menus[0].GetComponent<LogoMenuScript>();
             LogoScript.logoTextPos = LogoScript.logoText.transform.position;
-            Vector3 logoText = new Vector3(LogoScript.logoTextPos.x, LogoScript.logoTextPos.y + LogoScript.logoYPos, LogoScript.logoTextPos.z);
-            LogoScript.logoText.transform.position = logoText;
+            Vector3 newPos = new Vector3(LogoScript.logoTextPos.x, LogoScript.logoTextPos.y + LogoScript.logoYPos, LogoScript.logoTextPos.z);
+            LogoScript.logoText.transform.position = newPos;
             int override_index = menus.IndexOf(OverrideScreen);
             currentMenu = menus[override_index];
 
@@ -226,8 +226,8 @@ public class MainMenuScript : MonoBehaviour
         // The comparison is by reference, so an empty menus list throws in Last().
         if (currentMenu != menus.Last())
         {
-            MainMenuScreen cMenu = menus[menus.IndexOf(currentMenu) + 1];
-            GoToMenu(cMenu);
+            MainMenuScreen nextMenu = menus[menus.IndexOf(currentMenu) + 1];
+            GoToMenu(nextMenu);
         }
         else
         {
