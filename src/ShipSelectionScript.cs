@@ -199,14 +199,14 @@ public class ShipSelectionScript : MainMenuScreen
 
         // PlayerPrefs.GetFloat returns 0 for a missing key, so a player who never chose a colour
         // reads as black.
-        Color tempCol = new Color(PlayerPrefs.GetFloat("PlayerColourR"), PlayerPrefs.GetFloat("PlayerColourG"), PlayerPrefs.GetFloat("PlayerColourB"),PlayerPrefs.GetFloat("PlayerColourA"));
+        Color playerColour = new Color(PlayerPrefs.GetFloat("PlayerColourR"), PlayerPrefs.GetFloat("PlayerColourG"), PlayerPrefs.GetFloat("PlayerColourB"),PlayerPrefs.GetFloat("PlayerColourA"));
         // Any colour that is nearly black on all three channels, saved or missing, is replaced
         // with the default blue.
-        if(tempCol.r < 0.1f && tempCol.g < 0.1f && tempCol.b < 0.1f)
+        if(playerColour.r < 0.1f && playerColour.g < 0.1f && playerColour.b < 0.1f)
         {
-            tempCol = new Color(0f, 0.4f, 0.6f);
+            playerColour = new Color(0f, 0.4f, 0.6f);
         }
-        colourPicker.textureColour = tempCol;
+        colourPicker.textureColour = playerColour;
         colourPicker.showPicker = false;
 
         // LoadParts fills each carousel with nine instances centred on the saved part. Index 4 is
@@ -1014,20 +1014,20 @@ public class ShipSelectionScript : MainMenuScreen
         }
 
         
-        GameObject tempModel = null;
+        GameObject shipTemplate = null;
         // The template is looked up by internalName in the filtered catalogue, so a carousel
         // instance, which may have changed scale or rotation, is never copied.
         for (int i = 0; i < ships.Count; i++)
         {
             if (ships[i].partStatus.internalName == currentShip.partStatus.internalName)
             {
-                tempModel = ships[i].gameObject;
+                shipTemplate = ships[i].gameObject;
             }
         }
-        shipModel = Instantiate(tempModel, shipModelContainer.transform);
+        shipModel = Instantiate(shipTemplate, shipModelContainer.transform);
 
         // The preview keeps the prefab's own Y offset, lifted by 1 inside the container.
-        shipModel.transform.localPosition = new Vector3(0, 1 + tempModel.transform.position.y, 0);
+        shipModel.transform.localPosition = new Vector3(0, 1 + shipTemplate.transform.position.y, 0);
         shipModel.transform.localRotation = lastRot;
 
         // Slot lists are rebuilt from the new model, because the old slots were destroyed with the
@@ -1145,7 +1145,7 @@ public class ShipSelectionScript : MainMenuScreen
 
         // Navigation is a struct. The copies are edited and written back at the end so the changes
         // take effect.
-        Navigation nextModeSet = colourToggle.navigation;
+        Navigation colourModeSet = colourToggle.navigation;
         Navigation backModeSet = backButton.navigation;
 
         if (setupCost != 0)
@@ -1161,7 +1161,7 @@ public class ShipSelectionScript : MainMenuScreen
             // With something to buy, the purchase button becomes the neighbour between the colour
             // toggle and back. Otherwise those two link directly.
             backModeSet.selectOnLeft = purchaseButton;
-            nextModeSet.selectOnRight = purchaseButton;
+            colourModeSet.selectOnRight = purchaseButton;
         }
         else
         {
@@ -1172,10 +1172,10 @@ public class ShipSelectionScript : MainMenuScreen
             priceText.DOFade(0, 0.5f).SetId("PurchaseFade");
 
             backModeSet.selectOnLeft = colourToggle;
-            nextModeSet.selectOnRight = backButton;
+            colourModeSet.selectOnRight = backButton;
         }
         backButton.navigation = backModeSet;
-        colourToggle.navigation = nextModeSet;
+        colourToggle.navigation = colourModeSet;
     }
     /// <summary>
     /// Scrap is deducted with the total computed by the last CheckPrice, before the parts are
