@@ -72,10 +72,10 @@ public class GameStartScript : MonoBehaviour {
 
         // Setup of the Steam stats & achievemnts             
         Stat[] stats = {
-            new Stat(2, StatType.INT, "total_score"),
-            new Stat(3, StatType.INT, "current_level"),
-            new Stat(4, StatType.INT, "total_parts"),
-            new Stat(5, StatType.INT, "total_scrap")
+            new Stat((int)StatsID.SCORE, StatType.INT, "total_score"),
+            new Stat((int)StatsID.TOTAL_LEVELS, StatType.INT, "current_level"),
+            new Stat((int)StatsID.PARTS_AVAILABLE, StatType.INT, "total_parts"),
+            new Stat((int)StatsID.SCRAP, StatType.INT, "total_scrap")
         };
         Achievement[] achievements = {
                     new Achievement("BEAT_STAGE_1_0"),
