@@ -99,8 +99,7 @@ public static class ApplicationManager
         }
 
         // Reached either when no event exists or right after StopMusic has cleared the old one.
-        EventInstance eventInstance = RuntimeManager.CreateInstance(audioEvent);
-        currentEvent = eventInstance;
+        currentEvent = RuntimeManager.CreateInstance(audioEvent);
         eventPath = audioEvent;
         currentEvent.start();
     }
