@@ -295,20 +295,20 @@ public class UIScript : MonoBehaviour
             switch (newMarker.markerType)
             {
                 case MarkerType.MainObjective:
-                    markerObj = Instantiate(markerPrefabMain, mainCamera.WorldToScreenPoint(newMarker.markedObject.transform.position), markerPrefabMain.transform.rotation) as GameObject;
+                    markerObj = Instantiate(markerPrefabMain, mainCamera.WorldToScreenPoint(newMarker.markedObject.transform.position), markerPrefabMain.transform.rotation);
                     break;
                 case MarkerType.Enemy:
-                    markerObj = Instantiate(markerPrefabEnemy, mainCamera.WorldToScreenPoint(newMarker.markedObject.transform.position), markerPrefabEnemy.transform.rotation) as GameObject;
+                    markerObj = Instantiate(markerPrefabEnemy, mainCamera.WorldToScreenPoint(newMarker.markedObject.transform.position), markerPrefabEnemy.transform.rotation);
                     break;
                 case MarkerType.PowerUp:
-                    markerObj = Instantiate(markerPrefabPower, mainCamera.WorldToScreenPoint(newMarker.markedObject.transform.position), markerPrefabPower.transform.rotation) as GameObject;
+                    markerObj = Instantiate(markerPrefabPower, mainCamera.WorldToScreenPoint(newMarker.markedObject.transform.position), markerPrefabPower.transform.rotation);
                     break;
                 case MarkerType.Missile:
-                    markerObj = Instantiate(markerPrefabMissile, mainCamera.WorldToScreenPoint(newMarker.markedObject.transform.position), markerPrefabMissile.transform.rotation) as GameObject;
+                    markerObj = Instantiate(markerPrefabMissile, mainCamera.WorldToScreenPoint(newMarker.markedObject.transform.position), markerPrefabMissile.transform.rotation);
                     break;
                 // Any other enum value falls back to the main objective prefab.
                 default:
-                    markerObj = Instantiate(markerPrefabMain, mainCamera.WorldToScreenPoint(newMarker.markedObject.transform.position), markerPrefabMain.transform.rotation) as GameObject;
+                    markerObj = Instantiate(markerPrefabMain, mainCamera.WorldToScreenPoint(newMarker.markedObject.transform.position), markerPrefabMain.transform.rotation);
                     Debug.Log("Marker type not set, defaulting to main objective");
                     break;
             }
