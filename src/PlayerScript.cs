@@ -2025,16 +2025,16 @@ public class PlayerScript : ShipScript
     /// <summary>
     /// Stacks additively and restarts the full multiplier timer. At 2x, a 3x pickup gives 4x.
     /// </summary>
-    public void ActivateMultiplier(float value, Text multipierText)
+    public void ActivateMultiplier(float value, Text multiplierText)
     {
         multiplierAmount += value - 1;
         multiplierTimer = multiplierTime;
 
         uiCanvas.StartMultiplier();
 
-        if (multipierText != null)
+        if (multiplierText != null)
         {
-            multipierText.text = "MULTIPLIER";
+            multiplierText.text = "MULTIPLIER";
         }
 
         SoundEffectManager.PlaySound(audioProfile.multiplierSound);
