@@ -2836,8 +2836,8 @@ public class PlayerScript : ShipScript
 
                 // Movement since last frame, expressed along the camera's axes, times 15 becomes
                 // the launch impulse.
-                Vector3 finalPosition = actualCam.transform.InverseTransformDirection(transform.position - actualCam.transform.position) - actualCam.transform.InverseTransformDirection(previousPosition - actualCam.transform.position);
-                shipBody.AddRelativeForce(finalPosition * 15, ForceMode.Impulse);
+                Vector3 lastMovement = actualCam.transform.InverseTransformDirection(transform.position - actualCam.transform.position) - actualCam.transform.InverseTransformDirection(previousPosition - actualCam.transform.position);
+                shipBody.AddRelativeForce(lastMovement * 15, ForceMode.Impulse);
 
                 // Spin comes from last frame's change in Euler angles times 4, plus a small random
                 // nudge on x and y.
