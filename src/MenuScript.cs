@@ -108,7 +108,6 @@ public class MenuScript : MonoBehaviour {
 
     void SwitchMenu(CanvasGroup nextMenu, bool deleteCurrent)
     {
-        bool canSwitch = true;
         // The previous menu is captured now because currentMenu is replaced before the deferred
         // removal runs.
         CanvasGroup previousMenu = currentMenu;
@@ -117,7 +116,7 @@ public class MenuScript : MonoBehaviour {
             Debug.LogError(nextMenu + " is not in the menu list located in the " + name + "objects MenuScript component");
         }
         //if the script isnt currently switching scenes, proceed
-        if (!isFading && menus.Contains(nextMenu) && canSwitch)
+        if (!isFading && menus.Contains(nextMenu))
         {
             if (fadeMenus)
             {
